@@ -16,6 +16,24 @@ namespace com.prilador.zentunnellite {
 		}
 		
 		/// <summary>
+		/// Animation ids, for screen transitions.
+		/// </summary>
+		public class Animation {
+			
+			// aapt resource value: 0x7f030002
+			public const int blend_in = 2130903042;
+			
+			// aapt resource value: 0x7f030003
+			public const int blend_out = 2130903043;
+			
+			/// <summary>
+			/// The private constructor stops instances; only the constants are used.
+			/// </summary>
+			private Animation() {
+			}
+		}
+		
+		/// <summary>
 		/// Custom XML attribute ids. Each constant is the aapt id of one declared attribute, and
 		/// the hex comment above it gives the same value.
 		/// </summary>
@@ -83,13 +101,13 @@ namespace com.prilador.zentunnellite {
 			public const int BuyButton = 2130837518;
 			
 			// aapt resource value: 0x7f02000f
-			public const int clock_bronze_time = 2130837519;
+			public const int games_achievement_bronze = 2130837519;
 			
 			// aapt resource value: 0x7f020010
-			public const int clock_gold_time = 2130837520;
+			public const int games_achievement_gold = 2130837520;
 			
 			// aapt resource value: 0x7f020011
-			public const int clock_silver_time = 2130837521;
+			public const int games_achievement_silver = 2130837521;
 			
 			// aapt resource value: 0x7f020012
 			public const int credits = 2130837522;
@@ -182,19 +200,19 @@ namespace com.prilador.zentunnellite {
 			public const int RetryButton = 2130837551;
 			
 			// aapt resource value: 0x7f020030
-			public const int spriteSheetA = 2130837552;
+			public const int HullSprite = 2130837552;
 			
 			// aapt resource value: 0x7f020031
-			public const int spriteSheetB = 2130837553;
+			public const int HazardSprite = 2130837553;
 			
 			// aapt resource value: 0x7f020032
-			public const int spriteSheetC = 2130837554;
+			public const int TunnelSprite = 2130837554;
 			
 			// aapt resource value: 0x7f020033
-			public const int spriteSheetD = 2130837555;
+			public const int EffectsSprite = 2130837555;
 			
 			// aapt resource value: 0x7f020034
-			public const int spriteSheetE = 2130837556;
+			public const int UiSprite = 2130837556;
 			
 			// aapt resource value: 0x7f020035
 			public const int start_96 = 2130837557;
@@ -298,6 +316,12 @@ namespace com.prilador.zentunnellite {
 			// aapt resource value: 0x7f020056
 			public const int ZTlogobtn_over = 2130837590;
 			
+			// aapt resource value: 0x7f020057
+			public const int level_button = 2130837591;
+			
+			// aapt resource value: 0x7f020058
+			public const int level_button_complete = 2130837592;
+			
 			/// <summary>
 			/// The private constructor stops instances; only the constants are used.
 			/// </summary>
@@ -312,148 +336,160 @@ namespace com.prilador.zentunnellite {
 		public class Id {
 			
 			// aapt resource value: 0x7f070009
-			public const int backButton = 2131165193;
+			public const int back_button = 2131165193;
 			
 			// aapt resource value: 0x7f070012
-			public const int backbutton = 2131165202;
+			public const int endlevel_menu = 2131165202;
 			
 			// aapt resource value: 0x7f070002
-			public const int bp_header_btn = 2131165186;
+			public const int belvofen_button = 2131165186;
 			
 			// aapt resource value: 0x7f070020
-			public const int buttonRestoreDefaults = 2131165216;
+			public const int restore_defaults_button = 2131165216;
 			
 			// aapt resource value: 0x7f070001
-			public const int buyButton = 2131165185;
+			public const int item_buy_button = 2131165185;
 			
 			// aapt resource value: 0x7f07001f
-			public const int creditsbutton = 2131165215;
+			public const int mm_credits_button = 2131165215;
 			
 			// aapt resource value: 0x7f070003
-			public const int facebookButton = 2131165187;
+			public const int social_facebook_button = 2131165187;
 			
 			// aapt resource value: 0x7f070011
-			public const int goalString = 2131165201;
+			public const int endlevel_message = 2131165201;
 			
 			// aapt resource value: 0x7f070005
-			public const int googlePlayButton = 2131165189;
+			public const int social_googleplus_button = 2131165189;
 			
 			// aapt resource value: 0x7f07001a
-			public const int hint = 2131165210;
+			public const int level_select_tip_text = 2131165210;
 			
 			// aapt resource value: 0x7f070029
-			public const int invertToggle = 2131165225;
+			public const int controls_switch = 2131165225;
 			
 			// aapt resource value: 0x7f07000b
-			public const int levelDesc = 2131165195;
+			public const int level_description_text = 2131165195;
 			
 			// aapt resource value: 0x7f07000e
-			public const int levelDynamicGoal = 2131165198;
+			public const int level_dynamic_goal_par = 2131165198;
 			
 			// aapt resource value: 0x7f070015
-			public const int levelSelectRow1 = 2131165205;
+			public const int level_select_column_1 = 2131165205;
 			
 			// aapt resource value: 0x7f070016
-			public const int levelSelectRow2 = 2131165206;
+			public const int level_select_column_2 = 2131165206;
 			
 			// aapt resource value: 0x7f070017
-			public const int levelSelectRow3 = 2131165207;
+			public const int level_select_column_3 = 2131165207;
 			
 			// aapt resource value: 0x7f070018
-			public const int levelSelectRow4 = 2131165208;
+			public const int level_select_column_4 = 2131165208;
 			
 			// aapt resource value: 0x7f07000d
-			public const int levelTime = 2131165197;
+			public const int level_time_par = 2131165197;
 			
 			// aapt resource value: 0x7f07002b
-			public const int lightingToggle = 2131165227;
+			public const int lighting_switch = 2131165227;
 			
 			// aapt resource value: 0x7f070019
-			public const int loading = 2131165209;
+			public const int level_select_tip_overlay = 2131165209;
 			
 			// aapt resource value: 0x7f07001b
-			public const int myfivepanelpager = 2131165211;
+			public const int level_select_view_pager = 2131165211;
 			
 			// aapt resource value: 0x7f070013
-			public const int nextbutton = 2131165203;
+			public const int endlevel_next = 2131165203;
 			
 			// aapt resource value: 0x7f07001d
-			public const int optionsbutton = 2131165213;
+			public const int mm_options_button = 2131165213;
 			
 			// aapt resource value: 0x7f07001c
-			public const int pager_title_strip = 2131165212;
+			public const int tutorial_header = 2131165212;
 			
 			// aapt resource value: 0x7f07000a
-			public const int placeholderLevelBtn = 2131165194;
+			public const int level_button_layout = 2131165194;
 			
 			// aapt resource value: 0x7f07000c
-			public const int placeholderMetalPosition = 2131165196;
+			public const int ph_clock_layout = 2131165196;
 			
 			// aapt resource value: 0x7f07001e
-			public const int ratebutton = 2131165214;
+			public const int mm_exlevelpacks_button = 2131165214;
 			
 			// aapt resource value: 0x7f070014
-			public const int retrybutton = 2131165204;
+			public const int endlevel_retry = 2131165204;
 			
 			// aapt resource value: 0x7f070028
-			public const int seekBarFrameRate = 2131165224;
+			public const int framerate_seek = 2131165224;
 			
 			// aapt resource value: 0x7f070026
-			public const int seekBarTurnSpeed = 2131165222;
+			public const int turn_speed_seek = 2131165222;
 			
 			// aapt resource value: 0x7f070027
-			public const int seekBarVolume = 2131165223;
+			public const int music_volume_seek = 2131165223;
 			
 			// aapt resource value: 0x7f07002c
 			public const int splashScreenImg = 2131165228;
 			
 			// aapt resource value: 0x7f07002d
-			public const int startbutton = 2131165229;
+			public const int start_button = 2131165229;
 			
 			// aapt resource value: 0x7f070024
-			public const int tiltDegree25 = 2131165220;
+			public const int tilt_25_degree = 2131165220;
 			
 			// aapt resource value: 0x7f070023
-			public const int tiltDegree45 = 2131165219;
+			public const int tilt_45_degree = 2131165219;
 			
 			// aapt resource value: 0x7f070022
-			public const int tiltDegree65 = 2131165218;
+			public const int tilt_65_degree = 2131165218;
 			
 			// aapt resource value: 0x7f070021
-			public const int tiltDegree90 = 2131165217;
+			public const int tilt_90_degree = 2131165217;
 			
 			// aapt resource value: 0x7f070025
-			public const int tiltDegreeFlat = 2131165221;
+			public const int tilt_0_degree = 2131165221;
 			
 			// aapt resource value: 0x7f07002f
-			public const int tunnelFrameLayout = 2131165231;
+			public const int tunnel_frame_layout = 2131165231;
 			
 			// aapt resource value: 0x7f070004
-			public const int twitterButton = 2131165188;
+			public const int social_twitter_button = 2131165188;
 			
 			// aapt resource value: 0x7f070000
 			public const int upsellImg = 2131165184;
 			
 			// aapt resource value: 0x7f07002e
-			public const int versionString = 2131165230;
+			public const int version_text = 2131165230;
 			
 			// aapt resource value: 0x7f07002a
-			public const int vibrationToggle = 2131165226;
+			public const int vibration_switch = 2131165226;
 			
 			// aapt resource value: 0x7f07000f
-			public const int winStateString = 2131165199;
+			public const int endlevel_title = 2131165199;
 			
 			// aapt resource value: 0x7f070010
-			public const int yourTimeString = 2131165200;
+			public const int endlevel_results = 2131165200;
 			
 			// aapt resource value: 0x7f070006
-			public const int zenPuddleButton = 2131165190;
+			public const int belvofen_site_button = 2131165190;
 			
 			// aapt resource value: 0x7f070007
-			public const int zenTunnelButton = 2131165191;
+			public const int external_zentunnel_button = 2131165191;
 			
 			// aapt resource value: 0x7f070008
-			public const int zenTunnelLiteButton = 2131165192;
+			public const int store_lite_button = 2131165192;
+			
+			// aapt resource value: 0x7f070030
+			public const int adholder = 2131165232;
+			
+			// aapt resource value: 0x7f070031
+			public const int paid_button = 2131165233;
+			
+			// aapt resource value: 0x7f070032
+			public const int splashscreen = 2131165234;
+			
+			// aapt resource value: 0x7f070033
+			public const int splashscreen_message = 2131165235;
 			
 			/// <summary>
 			/// The private constructor stops instances; only the constants are used.
@@ -468,40 +504,34 @@ namespace com.prilador.zentunnellite {
 		public class Layout {
 			
 			// aapt resource value: 0x7f030000
-			public const int BuyLevelPackLayout = 2130903040;
+			public const int PurchaseOverlay = 2130903040;
 			
 			// aapt resource value: 0x7f030001
-			public const int CreditsLayout = 2130903041;
-			
-			// aapt resource value: 0x7f030002
-			public const int FadeIn = 2130903042;
-			
-			// aapt resource value: 0x7f030003
-			public const int FadeOut = 2130903043;
+			public const int Credits = 2130903041;
 			
 			// aapt resource value: 0x7f030004
-			public const int LevelDetailLayout = 2130903044;
+			public const int LevelButtonDetailView = 2130903044;
 			
 			// aapt resource value: 0x7f030005
-			public const int LevelEndLayout = 2130903045;
+			public const int EndLevelView = 2130903045;
 			
 			// aapt resource value: 0x7f030006
-			public const int LevelSelectLayout = 2130903046;
+			public const int LevelButtonView = 2130903046;
 			
 			// aapt resource value: 0x7f030007
-			public const int MainMenuLayout = 2130903047;
+			public const int MainMenu = 2130903047;
 			
 			// aapt resource value: 0x7f030008
-			public const int OptionsLayout = 2130903048;
+			public const int Options = 2130903048;
 			
 			// aapt resource value: 0x7f030009
-			public const int SplashLayout = 2130903049;
+			public const int Splash = 2130903049;
 			
 			// aapt resource value: 0x7f03000a
-			public const int TitleLayout = 2130903050;
+			public const int Title = 2130903050;
 			
 			// aapt resource value: 0x7f03000b
-			public const int TunnelLayout = 2130903051;
+			public const int TunnelMain = 2130903051;
 			
 			/// <summary>
 			/// The private constructor stops instances; only the constants are used.
@@ -517,13 +547,19 @@ namespace com.prilador.zentunnellite {
 		public class Raw {
 			
 			// aapt resource value: 0x7f040000
-			public const int Laser602495617 = 2130968576;
+			public const int LaserBlaster = 2130968576;
 			
 			// aapt resource value: 0x7f040001
 			public const int PowerUpKPNew1879176533 = 2130968577;
 			
 			// aapt resource value: 0x7f040002
 			public const int SpaceShipDoorOpeningSoundBible1437653638_3 = 2130968578;
+			
+			// aapt resource value: 0x7f040003
+			public const int PartialEngineSound = 2130968579;
+			
+			// aapt resource value: 0x7f040004
+			public const int BotLaserBlast = 2130968580;
 			
 			/// <summary>
 			/// The private constructor stops instances; only the constants are used.

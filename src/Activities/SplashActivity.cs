@@ -5,6 +5,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
+using Android.Views;
 using com.prilador.zentunnellite.Utils;
 using Java.Lang;
 using Exception = System.Exception;

@@ -270,8 +270,9 @@ namespace com.prilador.zentunnellite.Activities
 "varying float attenuation; \n" +
 "varying float spriteSheetId; \n" +
 "varying float programAlterationFlag; \n" +
-"vec4 getTexAt(vec2 textureCoord, float textureId) \n{ \n";
-            // getTexAt picks the sampler by comparing exact float ids. Sprite sheet ids in the
+"vec4 getTexAt(vec2 textureCoord, float textureId) \n{ \n    textureId = floor(textureId + 0.5); \n";
+            // getTexAt picks the sampler by the id rounded to a whole number, because an
+            // interpolated varying need not keep its exact value. Sprite sheet ids in the
             // vertex data must be whole numbers from 0 to 7.
             for (int i = 0; i < 8; ++i)
             {
@@ -289,7 +290,7 @@ namespace com.prilador.zentunnellite.Activities
 "void main() \n{ \n" +
 "    vec3 sampleNorm = getTexAt(tcNormal, spriteSheetId).rgb; \n" +
 "    float light = attenuation; \n" +
-"    if(" + (WorldData.AllowLighting ? "true" : "false") + " && programAlterationFlag != " + 1 + ".0) \n" +
+"    if(" + (WorldData.AllowLighting ? "true" : "false") + " && floor(programAlterationFlag + 0.5) != " + 1 + ".0) \n" +
 "    { \n" +
 "        vec3 n = normalize(vec3(sampleNorm.b*2.0-1.0, sampleNorm.g*2.0-1.0, sampleNorm.r*2.0-1.0)); \n" +
 "        vec3 l = normalize(lightDirection); \n" +
@@ -436,7 +437,7 @@ namespace com.prilador.zentunnellite.Activities
 
             if (_soundInitalized == false)
             {
-                SoundManager.PlaySound(SoundManager.Sound.Engine, 1, -1);
+                SoundManager.PlaySound(SoundManager.Sound.Engine, 1, -1, 1);
                 _soundInitalized = true;
             }
 

@@ -1,7 +1,7 @@
 namespace com.prilador.zentunnellite.Textures
 {
 	/// <summary>
-	/// Count is not a sheet; it gives the number of sheets.
+	/// Max is not a sheet; it gives the number of sheets.
 	/// </summary>
 	public enum SpriteSheet {
 		SheetA,
@@ -9,6 +9,6 @@ namespace com.prilador.zentunnellite.Textures
 		SheetC,
 		SheetD,
 		SheetE,
-		Count,
+		Max,
 	};
 }

@@ -47,7 +47,7 @@ namespace com.prilador.zentunnellite.Utils
 		/// <summary> store URL for the lite version </summary>
 		public static string StoreUrlLite = "market://details?id=com.prilador.zentunnellite";
 		/// <summary> store URL for Zen Puddle </summary>
-		public static string ZenPuddleUrl = "market://details?id=com.prilador.zenpuddle";
+		public static string BelvoFenUrl = "market://details?id=com.prilador.zenpuddle";
 		/// <summary> the facebook URL for this developer. </summary>
 		public static string FacebookUrl = "http://www.facebook.com/PrilaDor";
 		/// <summary> the twitter URL for this developer. </summary>
@@ -61,9 +61,14 @@ namespace com.prilador.zentunnellite.Utils
 			new Vector3(0.0f, 0.52f, -0.5f)
 		};
 		
-		public const float NearDist = 0.1f;
-		public const float FarDist = 200.0f;
+		public const float NearPlane = 0.1f;
+		public const float FarPlane = 200.0f;
 		public const float Fov = 90f;
+		/// <summary> The far plane again: nothing beyond it is drawn. </summary>
+		public const float RenderDistance = FarPlane;
+		/// <summary> Fov in radians. </summary>
+		public const float FieldOfView = Fov * (float)Math.PI / 180f;
+		public const float MiddleOfFieldOfView = FieldOfView / 2f;
 		/// <summary>
 		/// Must equal the float field count of Vertex (18), matching the per-attribute sizes below
 		/// summed: 3+3+2+2+3+3+1+1.
@@ -79,6 +84,8 @@ namespace com.prilador.zentunnellite.Utils
 		public const int ProgramAlterationFlagDataSize = 1;
 		public const int BytesPerFloat = 4;
 		public const int BytesPerByte = 1;
+		/// <summary> 18 floats of 4 bytes: 72. </summary>
+		public const int SizeOfVertex = VertexStructPropertyCount * BytesPerFloat;
 		public const int WallDynamicVertexArrayLength = 1024;
 		public const int DoorDynamicVertexArrayLength = 256;
 		public const int LaserDynamicVertexArrayLength = 128;
@@ -112,8 +119,8 @@ namespace com.prilador.zentunnellite.Utils
 		public static bool DefaultAllowLighting = true;
 		public static bool AllowLighting = DefaultAllowLighting;
 		
-		public const float ShipRadius = 2.0f;
-		public const float ShipCollisionLookAheadDistFactor = 7.0f;
+		public const float CameraRadius = 2.0f;
+		public const float CameraPadding = 7.0f;
 		public const float ShipCollisionLookAsideDistFactor = 1.25f;
 		public const float YAcceleration = 40.0f;
 		public const float YMaxVelocity = 28.0f;
@@ -160,12 +167,13 @@ namespace com.prilador.zentunnellite.Utils
 		/// <summary>
 		/// A gap slightly wider than the ship's diameter: 2.0 * 2.05 = 4.1.
 		/// </summary>
-		public const float SplitPadding = ShipRadius * 2.05f;
+		public const float SplitPadding = CameraRadius * 2.05f;
 		
-		public const float LaserLength = 95f;
-		public const float LaserHeight = 0.29f;
+		public const float ShipLaserRange = 95f;
+		public const float ShipLaserThickness = 0.29f;
+		public const float BotLaserThickness = 0.29f;
 		public const float LaserTime = 0.25f;
-		public const int MaxBigLasers = 12;
+		public const int TotalShipLasers = 12;
 		
 		public const float Epsilon = 0.00001f;
 		

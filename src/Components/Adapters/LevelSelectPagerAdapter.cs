@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
+using Java.Lang;
 using com.prilador.zentunnellite.Activities;
 using com.prilador.zentunnellite.LevelPacks;
 using com.prilador.zentunnellite.Utils;
