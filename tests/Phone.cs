@@ -15,11 +15,13 @@ namespace Game.Tests
     /// </summary>
     internal sealed class Phone : IDisposable
     {
+        private readonly bool _ownsFolder;
         private readonly StringWriter _text = new StringWriter();
         private readonly TextWriter _output;
 
         public Phone(string dataFolder = null)
         {
+            _ownsFolder = dataFolder == null;
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             _output = TextWriter.Synchronized(_text);
             Device.Start(typeof(SplashActivity).Assembly, DataFolder, _output);
@@ -58,7 +60,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(DataFolder))
+            if (_ownsFolder && Directory.Exists(DataFolder))
             {
                 Directory.Delete(DataFolder, true);
             }
