@@ -103,6 +103,7 @@ namespace Android.Host
         /// <summary> Runs one command; false once the run is over. </summary>
         public static bool Execute(string command)
         {
+            Settle();
             string[] words = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
             {
