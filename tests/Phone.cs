@@ -3,6 +3,8 @@ using System.IO;
 using System.Reflection;
 using Android.Host;
 using com.prilador.zentunnellite.Activities;
+using com.prilador.zentunnellite.Cameras;
+using OpenTK;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,6 +58,14 @@ namespace Game.Tests
         public string ToMainMenu()
         {
             return Run("wait 1000", "click start_button");
+        }
+
+        /// <summary> Moves the ship past all the geometry; the next frame ends the level. </summary>
+        public string FinishLevel()
+        {
+            Camera camera = Get<Camera>(Get<TunnelView>(Device.Top, "_tunnelView"), "_camera");
+            camera.Eye = new Vector3(camera.Eye.X, 1e6f, camera.Eye.Z);
+            return Run("wait 200", "screen");
         }
 
         public void Dispose()

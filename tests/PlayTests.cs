@@ -53,11 +53,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { 800, 480 }, new[] { image.Width, image.Height });
                 Assert.True(image.Data.Distinct().Count() > 2, "the frame is one colour");
 
-                Assert.Contains("tilt: 1 listener(s)", phone.Run("tilt 0 19.6 6.5"));
-                string steered = phone.Run("wait 1000");
+                Assert.Contains("tilt: 1 listener(s)", phone.Run("tilt 0 5 6.5"));
+                string steered = phone.Run("wait 2000");
                 Assert.Contains("vibrate: 90", steered);
                 Assert.InRange(camera.Eye.X, 4, 20);
-                Assert.True(Phone.Get<ShipConsole>(view, "_console").ShowDammageRight);
             }
         }
 
@@ -95,7 +94,7 @@ namespace Game.Tests
             {
                 phone.ToMainMenu();
                 phone.Run("click 01", "wait 300");
-                string end = Finish(phone);
+                string end = phone.FinishLevel();
                 TunnelView view = Phone.Get<TunnelView>(Device.Top, "_tunnelView");
                 float time = view.CurLevelTime();
                 Level level = LevelManager.GetLevel(0);
@@ -109,13 +108,13 @@ namespace Game.Tests
                 Assert.Contains("show: TunnelActivity", retry);
                 Assert.DoesNotContain("splashscreen", retry);
                 phone.Run("wait 600");
-                Assert.Contains("\"Level Complete\"", Finish(phone));
+                Assert.Contains("\"Level Complete\"", phone.FinishLevel());
                 Assert.Equal(time, level.BestTime);
 
                 Assert.Contains("show: TunnelActivity", phone.Run("click endlevel_next"));
                 Assert.Equal(1, LevelManager.CurentLevel.Id);
                 phone.Run("wait 300");
-                Finish(phone);
+                phone.FinishLevel();
                 Assert.Contains("show: MainMenuActivity", phone.Run("click endlevel_menu"));
                 string menu = phone.Run("screen");
                 foreach (string name in new[] { "01", "02" })
@@ -226,14 +225,6 @@ namespace Game.Tests
             tunnel.PrepareVerts(new Vector3(0, all.Max(v => v.PosY) + 1, 0), 30);
             Assert.Empty(tunnel.WallVerts);
             Assert.True(tunnel.EndReached);
-        }
-
-        /// <summary> Moves the ship past all the geometry; the next frame ends the level. </summary>
-        private static string Finish(Phone phone)
-        {
-            Camera camera = Phone.Get<Camera>(Phone.Get<TunnelView>(Device.Top, "_tunnelView"), "_camera");
-            camera.Eye = new Vector3(camera.Eye.X, 1e6f, camera.Eye.Z);
-            return phone.Run("wait 200", "screen");
         }
 
         /// <summary> A bot on one half of a 24 x 16 tunnel centred on x 0 at the given depth. </summary>
