@@ -12,6 +12,8 @@ namespace Game.Tests
 {
     public class MenuTests
     {
+        private static readonly string[] ChangeEverySetting = { "click tilt_25_degree", "seek turn_speed_seek 30", "seek music_volume_seek 70", "seek framerate_seek 20", "click controls_switch", "click vibration_switch", "click lighting_switch" };
+
         [Fact]
         public void MainMenuPagesThePacksWithLevelsOrABuyButton()
         {
@@ -79,7 +81,7 @@ namespace Game.Tests
                 Assert.Contains("controls_switch ToggleButton unchecked", options);
                 Assert.Contains("paid_button ImageButton", options);
 
-                phone.Run("click tilt_25_degree", "seek turn_speed_seek 30", "seek music_volume_seek 70", "seek framerate_seek 20", "click controls_switch", "click vibration_switch", "click lighting_switch");
+                phone.Run(ChangeEverySetting);
                 Assert.Equal(25, WorldData.TiltDegree);
                 Assert.Equal(30, WorldData.TurnSpeed);
                 Assert.Equal(70, WorldData.Volume);
@@ -99,7 +101,8 @@ namespace Game.Tests
             using (var phone = new Phone())
             {
                 phone.ToMainMenu();
-                phone.Run("click mm_options_button", "click tilt_25_degree", "seek turn_speed_seek 30", "seek music_volume_seek 70", "seek framerate_seek 20", "click controls_switch", "click vibration_switch", "click lighting_switch");
+                phone.Run("click mm_options_button");
+                phone.Run(ChangeEverySetting);
                 object before = Device.Top;
 
                 string relaunched = phone.Run("click restore_defaults_button", "screen");

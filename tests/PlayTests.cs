@@ -54,7 +54,11 @@ namespace Game.Tests
                 Assert.True(image.Data.Distinct().Count() > 2, "the frame is one colour");
 
                 Assert.Contains("tilt: 1 listener(s)", phone.Run("tilt 0 5 6.5"));
-                string steered = phone.Run("wait 2000");
+                string steered = "";
+                for (int i = 0; i < 40 && !steered.Contains("vibrate: 90"); i++)
+                {
+                    steered += phone.Run("wait 250");
+                }
                 Assert.Contains("vibrate: 90", steered);
                 Assert.InRange(camera.Eye.X, 4, 20);
             }

@@ -54,14 +54,7 @@ namespace Android.Content
             var values = new string[attrs.Length];
             for (int i = 0; i < attrs.Length; i++)
             {
-                string name = Device.Resources.NameOf(attrs[i], "Attribute");
-                for (int a = 0; set != null && a < set.AttributeCount; a++)
-                {
-                    if (set.GetAttributeName(a) == name)
-                    {
-                        values[i] = set.GetAttributeValue(a);
-                    }
-                }
+                values[i] = View.AttributeValue(set, Device.Resources.NameOf(attrs[i], "Attribute"));
             }
             return new TypedArray(values);
         }

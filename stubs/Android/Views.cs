@@ -421,6 +421,19 @@ namespace Android.Views
             Invalidate();
         }
 
+        /// <summary> The value of the named attribute, or null when the set has none. </summary>
+        internal static string AttributeValue(IAttributeSet attrs, string name)
+        {
+            for (int i = 0; attrs != null && i < attrs.AttributeCount; i++)
+            {
+                if (attrs.GetAttributeName(i) == name)
+                {
+                    return attrs.GetAttributeValue(i);
+                }
+            }
+            return null;
+        }
+
         private static int Dimension(string value)
         {
             switch (value)

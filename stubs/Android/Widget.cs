@@ -38,13 +38,7 @@ namespace Android.Widget
         public LinearLayout(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
-            for (int i = 0; i < attrs.AttributeCount; i++)
-            {
-                if (attrs.GetAttributeName(i) == "orientation")
-                {
-                    _vertical = attrs.GetAttributeValue(i) == "vertical";
-                }
-            }
+            _vertical = AttributeValue(attrs, "orientation") == "vertical";
         }
 
         /// <summary>
@@ -126,13 +120,7 @@ namespace Android.Widget
         public TextView(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
-            for (int i = 0; i < attrs.AttributeCount; i++)
-            {
-                if (attrs.GetAttributeName(i) == "text")
-                {
-                    _text = attrs.GetAttributeValue(i);
-                }
-            }
+            _text = AttributeValue(attrs, "text") ?? "";
         }
 
         public string Text
@@ -175,13 +163,7 @@ namespace Android.Widget
         protected CompoundButton(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
-            for (int i = 0; i < attrs.AttributeCount; i++)
-            {
-                if (attrs.GetAttributeName(i) == "checked")
-                {
-                    _checked = bool.Parse(attrs.GetAttributeValue(i));
-                }
-            }
+            _checked = AttributeValue(attrs, "checked") == "true";
         }
 
         /// <summary> A change of state is announced to the CheckedChange handlers. </summary>
@@ -328,12 +310,10 @@ namespace Android.Widget
         public ImageView(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
-            for (int i = 0; i < attrs.AttributeCount; i++)
+            string src = AttributeValue(attrs, "src");
+            if (src != null)
             {
-                if (attrs.GetAttributeName(i) == "src")
-                {
-                    SetImageResource(Device.Resources.IdOf(attrs.GetAttributeValue(i)));
-                }
+                SetImageResource(Device.Resources.IdOf(src));
             }
         }
 

@@ -111,9 +111,11 @@ namespace OpenTK.Platform.Android
             Egl.MakeCurrent(_surface, _context);
         }
 
+        /// <summary> Presents the frame: a pbuffer's swap alone does not, so the frame is finished. </summary>
         public virtual void SwapBuffers()
         {
             Egl.SwapBuffers(_surface);
+            GL.Finish();
         }
 
         public virtual void Pause()

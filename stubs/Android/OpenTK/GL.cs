@@ -171,6 +171,12 @@ namespace OpenTK.Graphics.ES20
             }
         }
 
+        /// <summary> Waits until every command given so far has been carried out. </summary>
+        internal static void Finish()
+        {
+            glFinish();
+        }
+
         /// <summary> Reads the bottom-up RGBA rows of the current surface (the device's "shot"). </summary>
         internal static byte[] ReadPixels(int width, int height)
         {
@@ -200,6 +206,7 @@ namespace OpenTK.Graphics.ES20
         [DllImport(Lib)] private static extern void glDrawArrays(int mode, int first, int count);
         [DllImport(Lib)] private static extern void glEnable(int cap);
         [DllImport(Lib)] private static extern void glEnableVertexAttribArray(int index);
+        [DllImport(Lib)] private static extern void glFinish();
         [DllImport(Lib)] private static extern void glGenBuffers(int n, ref uint buffers);
         [DllImport(Lib)] private static extern void glGenTextures(int n, [Out] int[] textures);
         [DllImport(Lib)] private static extern int glGetError();
