@@ -30,13 +30,13 @@ namespace Game.Tests
                     List<LogEntry> entries = WaitForEntries(page, 1);
                     Thread.Sleep(300);
 
-                    Assert.Contains("log: I/ZenTunnelDemo: Loading with default settings", phone.Output);
+                    Assert.Contains("log: I/" + WorldData.LogTag + ": Loading with default settings", phone.Output);
                     LogEntry entry = Assert.Single(page.Entries);
                     Assert.Equal(WorldData.Version, entry.Version);
                     Assert.Equal(WorldData.UserId.ToString(), entry.UserId);
                     Assert.StartsWith("level0, ", entry.Message);
                     Assert.EndsWith(", True", entry.Message);
-                    Assert.Contains("log: W/ZenTunnelDemo: " + entry.Message, phone.Output);
+                    Assert.Contains("log: W/" + WorldData.LogTag + ": " + entry.Message, phone.Output);
                 }
                 finally
                 {

@@ -105,7 +105,7 @@ namespace Game.Tests
                 Assert.Contains("endlevel_title TextView \"Level Complete\"", end);
                 Assert.Contains("endlevel_message TextView \"" + level.GetDynamicGoal(time) + "\"", end);
                 Assert.Contains("endlevel_results TextView \"" + string.Format("Your time: {0:#.0} seconds", time) + "\"", end);
-                Assert.Contains("log: W/ZenTunnelDemo: level0, ", end);
+                Assert.Contains("log: W/" + WorldData.LogTag + ": level0, ", end);
                 Assert.Equal(time, level.BestTime);
 
                 string retry = phone.Run("click endlevel_retry", "screen");

@@ -91,6 +91,12 @@ namespace Android.Runtime
         /// <summary> Raised for an exception that escapes the app's code on the device's main thread. </summary>
         public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
 
+        /// <summary> A process starting afresh has no handlers. </summary>
+        internal static void Reset()
+        {
+            UnhandledExceptionRaiser = null;
+        }
+
         /// <summary> True when a handler marked the exception handled. </summary>
         internal static bool Raise(Exception e)
         {

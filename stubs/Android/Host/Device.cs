@@ -80,6 +80,8 @@ namespace Android.Host
             Posted.Clear();
             PreferenceFiles.Clear();
             SoundPools.Clear();
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = null;
+            Android.Runtime.AndroidEnvironment.Reset();
             Type resourceClass = app.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
             Resources = new Resources(resourceClass, Path.Combine(Path.GetDirectoryName(app.Location), "Resources"));
             Application = new AppContext();
