@@ -339,7 +339,7 @@ namespace Android.Host
                 return;
             }
             Layout(top);
-            foreach (AndroidGameView view in Shown(top.Decor).OfType<AndroidGameView>().Where(v => !v.HasSurface))
+            foreach (AndroidGameView view in Visible(top.Decor).OfType<AndroidGameView>().Where(v => !v.HasSurface))
             {
                 Deliver(view.Show);
             }
@@ -353,30 +353,13 @@ namespace Android.Host
         private static void Layout(Activity activity)
         {
             activity.Decor.Arrange(0, 0, ScreenWidth, ScreenHeight);
-            foreach (View view in Shown(activity.Decor).Where(v => v.Visibility == ViewStates.Visible))
+            foreach (View view in Visible(activity.Decor))
             {
                 view.Draw();
             }
         }
 
-        /// <summary> The view and every descendant not gone, in drawing order. </summary>
-        private static IEnumerable<View> Shown(View view)
-        {
-            yield return view;
-            var group = view as ViewGroup;
-            if (group != null)
-            {
-                foreach (View child in group.ShownChildren.ToList())
-                {
-                    foreach (View shown in Shown(child))
-                    {
-                        yield return shown;
-                    }
-                }
-            }
-        }
-
-        /// <summary> The views that can be seen: visible, with no invisible or gone parent. </summary>
+        /// <summary> The views that can be seen (visible, with no invisible or gone parent), in drawing order. </summary>
         private static IEnumerable<View> Visible(View view)
         {
             if (view.Visibility != ViewStates.Visible)
@@ -564,13 +547,13 @@ namespace Android.Host
             {
                 return new List<AndroidGameView>();
             }
-            return Shown(top.Decor).OfType<AndroidGameView>().Where(v => v.Running).ToList();
+            return Visible(top.Decor).OfType<AndroidGameView>().Where(v => v.Running).ToList();
         }
 
         /// <summary> Saves the picture of the top screen's GL view as a PNG. </summary>
         private static void Shot(string file)
         {
-            AndroidGameView view = Top == null ? null : Shown(Top.Decor).OfType<AndroidGameView>().FirstOrDefault(v => v.HasSurface);
+            AndroidGameView view = Top == null ? null : Visible(Top.Decor).OfType<AndroidGameView>().FirstOrDefault(v => v.HasSurface);
             if (view == null)
             {
                 Print("shot: no GL surface");
