@@ -81,7 +81,8 @@ namespace Game.Tests
                 Assert.Contains("controls_switch ToggleButton unchecked", options);
                 Assert.Contains("paid_button ImageButton", options);
 
-                phone.Run(ChangeEverySetting);
+                string changed = phone.Run(ChangeEverySetting.Concat(new[] { "screen" }).ToArray());
+                Assert.Equal(new[] { "tilt_25_degree" }, changed.Split('\n').Where(line => line.Contains("RadioButton checked")).Select(line => line.Trim().Split(' ')[0]));
                 Assert.Equal(25, WorldData.TiltDegree);
                 Assert.Equal(30, WorldData.TurnSpeed);
                 Assert.Equal(70, WorldData.Volume);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Android.Content;
 using Android.Host;
 using com.prilador.zentunnellite.Activities;
 using com.prilador.zentunnellite.Cameras;
@@ -73,16 +72,16 @@ namespace Game.Tests
                 phone.Run("click 01", "wait 300");
                 Camera camera = Phone.Get<Camera>(Phone.Get<TunnelView>(Device.Top, "_tunnelView"), "_camera");
 
-                Device.Top.StartActivity(new Intent(Device.Top, typeof(CreditsActivity)));
-                string left = phone.Run("wait 10");
+                string left = phone.Run("home");
                 float y = camera.Eye.Y;
-                left += phone.Run("wait 300", "tilt 0 1 0");
-                Assert.Contains("show: CreditsActivity", left);
+                left += phone.Run("wait 300", "tilt 0 1 0", "touch 400 240", "screen");
                 Assert.Contains("sound: pause stream 1", left);
                 Assert.Contains("tilt: 0 listener(s)", left);
+                Assert.Contains("touch: no view", left);
+                Assert.Contains("screen: app in the background", left);
                 Assert.Equal(y, camera.Eye.Y);
 
-                string back = phone.Run("back", "wait 300", "tilt 0 1 0", "screen");
+                string back = phone.Run("launch", "wait 300", "tilt 0 1 0", "screen");
                 Assert.Contains("show: TunnelActivity", back);
                 Assert.Contains("sound: resume stream 1", back);
                 Assert.Contains("tilt: 1 listener(s)", back);

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Widget: text views, buttons, check and toggle buttons, seek
-// bars, images, the frame and linear layouts, and toasts (printed as "toast: TEXT").
+// bars, images, the frame and linear layouts, radio groups, and toasts (printed as "toast: TEXT").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,6 +107,15 @@ namespace Android.Widget
         }
     }
 
+    /// <summary> A LinearLayout whose radio buttons are exclusive: checking one unchecks the others. </summary>
+    public class RadioGroup : LinearLayout
+    {
+        public RadioGroup(Context context, IAttributeSet attrs)
+            : base(context, attrs)
+        {
+        }
+    }
+
     public class TextView : View
     {
         private string _text = "";
@@ -208,6 +217,24 @@ namespace Android.Widget
         public RadioButton(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
+        }
+
+        /// <summary> Checking a button in a RadioGroup unchecks the group's other buttons. </summary>
+        public override bool Checked
+        {
+            get { return base.Checked; }
+            set
+            {
+                base.Checked = value;
+                var group = ParentGroup as RadioGroup;
+                if (value && group != null)
+                {
+                    foreach (RadioButton other in group.Children.OfType<RadioButton>().Where(b => b != this))
+                    {
+                        other.Checked = false;
+                    }
+                }
+            }
         }
 
         /// <summary> A tap checks the button; it never unchecks it. </summary>

@@ -43,6 +43,7 @@ namespace Android.Host
         private static System.Threading.Thread _mainThread;
         private static Activity _shown;
         private static string _transition;
+        private static bool _background;
 
         internal static Resources Resources;
         internal static Context Application;
@@ -59,6 +60,12 @@ namespace Android.Host
             get { return Stack.Count > 0 ? Stack[Stack.Count - 1] : null; }
         }
 
+        /// <summary> The top activity while the app is in front; null while it is in the background. </summary>
+        private static Activity Front
+        {
+            get { return _background ? null : Top; }
+        }
+
         /// <summary>
         /// Switches the phone on with a fresh state, the app's resources and its data folder, and
         /// launches the app's launcher activity ([Activity(MainLauncher = true)]).
@@ -73,6 +80,7 @@ namespace Android.Host
             _dataFolder = dataFolder;
             _mainThread = System.Threading.Thread.CurrentThread;
             _shown = null;
+            _background = false;
             Clock = 0;
             Stack.Clear();
             PendingStarts.Clear();
@@ -137,11 +145,21 @@ namespace Android.Host
                     Wait(double.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 case "back":
-                    if (Top != null)
+                    if (_background)
+                    {
+                        Print("back: app in the background");
+                    }
+                    else if (Top != null)
                     {
                         Finish(Top);
                         Settle();
                     }
+                    break;
+                case "home":
+                    Home();
+                    break;
+                case "launch":
+                    Launch();
                     break;
                 case "shot":
                     Shot(words[1]);
@@ -276,9 +294,13 @@ namespace Android.Host
                     Lifecycle(activity, ActivityState.Created);
                     Lifecycle(activity, ActivityState.Started);
                     Lifecycle(activity, ActivityState.Resumed);
+                    _background = false;
                     if (previous != null)
                     {
-                        Lifecycle(previous, ActivityState.Stopped);
+                        if (previous.State != ActivityState.Stopped)
+                        {
+                            Lifecycle(previous, ActivityState.Stopped);
+                        }
                         if (previous.Finishing || NoHistory(previous))
                         {
                             Destroy(previous);
@@ -297,7 +319,7 @@ namespace Android.Host
                         Lifecycle(activity, ActivityState.Stopped);
                     }
                     Destroy(activity);
-                    if (wasTop && Top != null)
+                    if (wasTop && Top != null && !_background)
                     {
                         Lifecycle(Top, ActivityState.Restarted);
                         Lifecycle(Top, ActivityState.Resumed);
@@ -388,11 +410,18 @@ namespace Android.Host
                 Print("screen: (none)");
                 return;
             }
-            Layout(top);
-            Print("screen: " + top.GetType().Name);
-            foreach (View child in top.Decor.ShownChildren)
+            if (_background)
             {
-                PrintView(child, "  ");
+                Print("screen: app in the background, " + top.GetType().Name + " stopped");
+            }
+            else
+            {
+                Layout(top);
+                Print("screen: " + top.GetType().Name);
+                foreach (View child in top.Decor.ShownChildren)
+                {
+                    PrintView(child, "  ");
+                }
             }
             foreach (SoundPool pool in SoundPools.ToList())
             {
@@ -441,12 +470,12 @@ namespace Android.Host
 
         private static View FindVisible(string target)
         {
-            if (Top == null)
+            if (Front == null)
             {
                 return null;
             }
-            Layout(Top);
-            return Visible(Top.Decor).FirstOrDefault(v => (v.Id != 0 && Resources.NameOf(v.Id, "Id") == target) || (v.Drawing != null && v.Drawing.Texts.Contains(target)));
+            Layout(Front);
+            return Visible(Front.Decor).FirstOrDefault(v => (v.Id != 0 && Resources.NameOf(v.Id, "Id") == target) || (v.Drawing != null && v.Drawing.Texts.Contains(target)));
         }
 
         private static void Seek(string target, int progress)
@@ -464,7 +493,7 @@ namespace Android.Host
 
         private static void Page(int page)
         {
-            ViewPager pager = Top == null ? null : Visible(Top.Decor).OfType<ViewPager>().FirstOrDefault();
+            ViewPager pager = Front == null ? null : Visible(Front.Decor).OfType<ViewPager>().FirstOrDefault();
             if (pager == null)
             {
                 Print("page: no pager");
@@ -478,13 +507,46 @@ namespace Android.Host
         /// <summary> A touch down on the topmost visible view under the point that listens for touches. </summary>
         private static void Touch(float x, float y)
         {
-            View view = Top == null ? null : Visible(Top.Decor).LastOrDefault(v => v.HasTouch && x >= v.Left && x < v.Left + v.Width && y >= v.Top && y < v.Top + v.Height);
+            View view = Front == null ? null : Visible(Front.Decor).LastOrDefault(v => v.HasTouch && x >= v.Left && x < v.Left + v.Width && y >= v.Top && y < v.Top + v.Height);
             if (view == null)
             {
                 Print("touch: no view at " + x + "," + y);
                 return;
             }
             Deliver(() => view.PerformTouch(new MotionEvent(MotionEventActions.Down, x - view.Left, y - view.Top)));
+            Settle();
+        }
+
+        /// <summary> The Home key: the top screen pauses and stops, stays on the back stack, and the app goes to the background. </summary>
+        private static void Home()
+        {
+            if (Front == null)
+            {
+                Print("home: app already in the background");
+                return;
+            }
+            if (Top.State == ActivityState.Resumed)
+            {
+                Lifecycle(Top, ActivityState.Paused);
+            }
+            Lifecycle(Top, ActivityState.Stopped);
+            _background = true;
+            Print("home");
+            Settle();
+        }
+
+        /// <summary> The app's icon: the app in the background comes back, its top screen restarted, started and resumed. </summary>
+        private static void Launch()
+        {
+            if (!_background)
+            {
+                Print("launch: app already in front");
+                return;
+            }
+            _background = false;
+            _shown = null;
+            Lifecycle(Top, ActivityState.Restarted);
+            Lifecycle(Top, ActivityState.Resumed);
             Settle();
         }
 
