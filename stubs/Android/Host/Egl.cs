@@ -2,6 +2,8 @@
 // surfaces (libEGL.so.1), so GL views draw off screen with software rendering.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using OpenTK.Graphics;
 
@@ -19,6 +21,13 @@ namespace Android.Host
         {
             if (_display == IntPtr.Zero)
             {
+                // llvmpipe compiles for the core that LLVM names from /proc/cpuinfo; on a Neoverse V1,
+                // N2 or V2 whose kernel hides SVE that code dies with SIGILL, so softpipe draws there.
+                // Mesa reads the native environment, which Environment.SetEnvironmentVariable misses.
+                if (Environment.GetEnvironmentVariable("GALLIUM_DRIVER") == null && SveHidden())
+                {
+                    setenv("GALLIUM_DRIVER", "softpipe", 0);
+                }
                 IntPtr display = eglGetPlatformDisplay(PlatformSurfacelessMesa, IntPtr.Zero, null);
                 int major, minor;
                 if (display == IntPtr.Zero || !eglInitialize(display, out major, out minor))
@@ -79,6 +88,27 @@ namespace Android.Host
             eglDestroySurface(_display, surface);
         }
 
+        /// <summary> Whether /proc/cpuinfo names an Arm core that LLVM builds SVE code for, without sve in its Features. </summary>
+        private static bool SveHidden()
+        {
+            if (!File.Exists("/proc/cpuinfo"))
+            {
+                return false;
+            }
+            var info = new Dictionary<string, string>();
+            foreach (string line in File.ReadLines("/proc/cpuinfo"))
+            {
+                int colon = line.IndexOf(':');
+                if (colon > 0)
+                {
+                    info[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+                }
+            }
+            string part = info.GetValueOrDefault("CPU part");
+            return info.GetValueOrDefault("CPU implementer") == "0x41" && (part == "0xd40" || part == "0xd49" || part == "0xd4f")
+                && !info.GetValueOrDefault("Features", "").Split(' ').Contains("sve");
+        }
+
         private static Exception Failure(string call)
         {
             return new InvalidOperationException(call + " failed: EGL error 0x" + eglGetError().ToString("X4"));
@@ -95,5 +125,6 @@ namespace Android.Host
         [DllImport(Lib)] private static extern bool eglDestroySurface(IntPtr display, IntPtr surface);
         [DllImport(Lib)] private static extern bool eglDestroyContext(IntPtr display, IntPtr context);
         [DllImport(Lib)] private static extern int eglGetError();
+        [DllImport("libc")] private static extern int setenv(string name, string value, int overwrite);
     }
 }
