@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using Android.Content;
 using Android.Host;
+using Android.Support.V4.View;
+using com.prilador.zentunnellite;
+using com.prilador.zentunnellite.Components;
 using com.prilador.zentunnellite.LevelPacks;
 using com.prilador.zentunnellite.Utils;
 using Xunit;
@@ -24,6 +28,8 @@ namespace Game.Tests
                 Assert.Contains("tutorial_header PagerTitleStrip alpha 0.3 \"Training\" \"The Escape\"", training);
                 Assert.Equal(new[] { "01", "05", "02", "06", "03", "07", "04", "08" }, Items(training).Select(item => item[0]));
                 Assert.Contains("level_description_text TextView \"The Trench\"", training);
+                Level first = LevelManager.LevelPacks[0].Levels[0];
+                int hooked = Phone.Get<PropertyChangedEventHandler>(first, "PropertyChanged").GetInvocationList().Length;
 
                 var titles = new List<string>();
                 for (int page = 0; page < 5; page++)
@@ -34,6 +40,16 @@ namespace Game.Tests
                     Assert.Equal(page >= 2, screen.Contains("item_buy_button Button"));
                 }
                 Assert.Equal(new[] { "Training", "The Escape", "The Windy Road", "The Ambush", "The Outskirts" }, titles);
+
+                // Pages rebuilt after a swipe away leave no handlers or buttons of the old ones behind.
+                phone.Run("page 0");
+                PagerAdapter adapter = Device.Top.FindViewById<ViewPager>(Resource.Id.level_select_view_pager).Adapter;
+                List<ScaleButton> buttons = Phone.Get<List<ScaleButton>>(adapter, "_levelButtons");
+                Assert.Equal(16, buttons.Count);
+                Assert.Equal(hooked, Phone.Get<PropertyChangedEventHandler>(first, "PropertyChanged").GetInvocationList().Length);
+                buttons[0].SetText("X1");
+                Assert.Contains("ScaleButton shows level_button \"X1\"", phone.Run("screen"));
+                phone.Run("page 4");
                 Assert.Contains("open: " + WorldData.StoreUrl, phone.Run("click item_buy_button"));
 
                 Assert.Contains("show: OptionsActivity", phone.Run("click mm_options_button"));

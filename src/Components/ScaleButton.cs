@@ -56,16 +56,19 @@ namespace com.prilador.zentunnellite.Components {
 			// Re-runs the text sizing at the current size. Before layout, Width and Height are
 			// both 0.
 			OnSizeChanged(Width, Height, Width, Height);
+			Invalidate();
 		}
 
 		public void SetStretchX(bool stretchX) {
 			_stretchX = stretchX;
 			OnSizeChanged(Width, Height, Width, Height);
+			Invalidate();
 		}
 
 		public void ForceSquare(bool force) {
 			_forceSquare = force;
 			OnSizeChanged(Width, Height, Width, Height);
+			RequestLayout();
 		}
 
 		void Init() {

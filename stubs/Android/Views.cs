@@ -323,10 +323,9 @@ namespace Android.Views
             SetMeasuredDimension(GetDefaultSize(MinWidth, widthMeasureSpec), GetDefaultSize(SuggestedMinimumHeight, heightMeasureSpec));
         }
 
-        /// <summary> A new size needs a new drawing. </summary>
+        /// <summary> A hook for views; as on the phone, it asks for no drawing (Arrange does). </summary>
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh)
         {
-            Invalidate();
         }
 
         public virtual void SetBackgroundResource(int resid)
@@ -352,9 +351,14 @@ namespace Android.Views
         }
 
         /// <summary> Drops the last drawing, so the next draw pass asks the view again. </summary>
-        internal void Invalidate()
+        public void Invalidate()
         {
             Drawing = null;
+        }
+
+        /// <summary> Nothing to do: the device measures and lays out the whole screen on each pass. </summary>
+        public void RequestLayout()
+        {
         }
 
         /// <summary> Measures the view for the box its parent gives it, sizes it, then its children. </summary>
@@ -370,6 +374,8 @@ namespace Android.Views
                 Width = _measuredWidth;
                 Height = _measuredHeight;
                 OnSizeChanged(Width, Height, oldWidth, oldHeight);
+                // A new size needs a new drawing.
+                Invalidate();
             }
             ViewGroup group = this as ViewGroup;
             if (group != null)

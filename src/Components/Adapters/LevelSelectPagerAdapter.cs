@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -19,10 +20,15 @@ namespace com.prilador.zentunnellite.Components.Adapters
     public class LevelSelectPagerAdapter : PagerAdapter
     {
         /// <summary>
-        /// Holds the buttons of every page built so far, so a best-time change on one level can
-        /// recolour buttons on all pages.
+        /// Holds the buttons of every page built and not yet destroyed, so a best-time change on one
+        /// level can recolour buttons on all pages.
         /// </summary>
         private readonly List<ScaleButton> _levelButtons = new List<ScaleButton>();
+
+        /// <summary>
+        /// Per page built, what DestroyItem runs to take its level handlers and buttons off again.
+        /// </summary>
+        private readonly Dictionary<View, System.Action> _pageUnhooks = new Dictionary<View, System.Action>();
 
         private Context _context;
         private View _view;
@@ -75,6 +81,7 @@ namespace com.prilador.zentunnellite.Components.Adapters
                 // Levels are dealt round-robin over the four columns. Level 0 goes to column 1,
                 // level 3 to column 4, level 4 back to column 1, and so on.
                 int colCounter = 0;
+                System.Action unhook = null;
 
                 foreach (var level in levelPack.Levels)
                 {
@@ -91,7 +98,7 @@ namespace com.prilador.zentunnellite.Components.Adapters
                     UpdateLevelGoalResult(level, levelTimePar, levelDynamicGoalPar, phClock);
                     // Only a BestTimeStr change reacts. It redraws this item's time, goal and
                     // medal, then refreshes every button's background.
-                    level.PropertyChanged += (sender, propertyEvent) =>
+                    PropertyChangedEventHandler onChanged = (sender, propertyEvent) =>
                                                  {
                                                      switch(propertyEvent.PropertyName)
                                                      {
@@ -102,6 +109,7 @@ namespace com.prilador.zentunnellite.Components.Adapters
                                                              break;
                                                      }
                                                  };
+                    level.PropertyChanged += onChanged;
 
                     var buttonFrame = levelItemView.FindViewById<FrameLayout>(Resource.Id.level_button_layout);
                     var levelButton = new ScaleButton(_context);
@@ -121,10 +129,16 @@ namespace com.prilador.zentunnellite.Components.Adapters
                     levelButton.ForceSquare(true);
                     buttonFrame.AddView(levelButton);
                     _levelButtons.Add(levelButton);
+                    unhook += () =>
+                    {
+                        level.PropertyChanged -= onChanged;
+                        _levelButtons.Remove(levelButton);
+                    };
 
                     int colIndex = colCounter++ % (colControls.Count);
                     colControls[colIndex].AddView(levelItemView);
                 }
+                _pageUnhooks[levelView] = unhook;
             }
             // The view is both added to the pager and returned as the page object, because
             // IsViewFromObject compares the two by identity.
@@ -205,6 +219,9 @@ namespace com.prilador.zentunnellite.Components.Adapters
         public override void DestroyItem(View p0, int p1, Java.Lang.Object p2)
         {
             ((ViewPager) _view).RemoveView((View) p2);
+            System.Action unhook;
+            if (_pageUnhooks.Remove((View) p2, out unhook))
+                unhook();
         }
     }
 }
