@@ -22,6 +22,8 @@ namespace com.prilador.zentunnellite.Sound
         private static SoundManager _instance;
         private static SoundPool _soundPool;
         private static Dictionary<Sound, int> _soundPoolMap;
+        // The stream each sound last started, which volume, rate and stop act on.
+        private static Dictionary<Sound, int> _streamMap;
         
         //Sounds should only get played if enabled is true
         private static bool _enabled = true;
@@ -61,6 +63,7 @@ namespace com.prilador.zentunnellite.Sound
 
             //Init the map
             _soundPoolMap = new Dictionary<Sound, int>();
+            _streamMap = new Dictionary<Sound, int>();
 
             //Init audio manager
             _audioManager = (AudioManager)_context.GetSystemService(Context.AudioService);
@@ -111,7 +114,7 @@ namespace com.prilador.zentunnellite.Sound
                 streamVolume = streamVolume * WorldData.GetVolume();
 
                 // Loop goes straight to SoundPool: 0 plays once, -1 repeats until stopped.
-                _soundPool.Play(_soundPoolMap[sound], streamVolume, streamVolume, 1, loop, speed);
+                _streamMap[sound] = _soundPool.Play(_soundPoolMap[sound], streamVolume, streamVolume, 1, loop, speed);
             }
         }
 
@@ -122,7 +125,7 @@ namespace com.prilador.zentunnellite.Sound
 				{
 					if (!_enabled) { return; } //if disabled, do nothing
 					
-					if (_soundPoolMap.ContainsKey(sound))
+					if (_streamMap.ContainsKey(sound))
 					{
 						float streamVolume = _audioManager.GetStreamVolume(Stream.Music);
 						streamVolume = streamVolume / _audioManager.GetStreamMaxVolume(Stream.Music);
@@ -134,7 +137,7 @@ namespace com.prilador.zentunnellite.Sound
 						}
 						streamVolume = streamVolume * WorldData.GetVolume();
 						
-						_soundPool.SetVolume(_soundPoolMap[sound], streamVolume, streamVolume);
+						_soundPool.SetVolume(_streamMap[sound], streamVolume, streamVolume);
 					}
 				}
 
@@ -145,9 +148,9 @@ namespace com.prilador.zentunnellite.Sound
         {
             if (!_enabled) { return; } //if disabled, do nothing
 
-            if (_soundPoolMap.ContainsKey(sound))
+            if (_streamMap.ContainsKey(sound))
             {
-                _soundPool.SetRate(_soundPoolMap[sound], rate);
+                _soundPool.SetRate(_streamMap[sound], rate);
             }
         }
 
@@ -157,9 +160,9 @@ namespace com.prilador.zentunnellite.Sound
         public static void StopSound(Sound sound)
         {
             // Not gated by the enabled flag, so playing sounds can still be stopped.
-            if (_soundPoolMap.ContainsKey(sound))
+            if (_streamMap.ContainsKey(sound))
             {
-                _soundPool.Stop(_soundPoolMap[sound]);
+                _soundPool.Stop(_streamMap[sound]);
             }
         }
 
@@ -189,6 +192,7 @@ namespace com.prilador.zentunnellite.Sound
             // stop find an empty map and do nothing.
             _soundPool = null;
             _soundPoolMap.Clear();
+            _streamMap.Clear();
 
             _audioManager.UnloadSoundEffects();
 
