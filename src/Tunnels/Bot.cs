@@ -136,6 +136,7 @@ namespace com.prilador.zentunnellite.Tunnels
                 if (timeElapsedCooldown > 25 * 100 * 1000) //about 0.25secs
                 {
                     LaserIsOn = false;
+                    LaserIsHitting = false;
                     _previousLaserTicks = DateTime.UtcNow.Ticks;
                 }
             }
@@ -155,7 +156,6 @@ namespace com.prilador.zentunnellite.Tunnels
                     // A hit keeps the spot within 0.3 of the centre, a miss pushes it out to 0.9.
                     if (WorldData.Rand.NextDouble() < HitChance)
                     {
-                        // LaserIsHitting is set here but never cleared in this class.
                         LaserIsHitting = true;
                         laserOffsetV *= 0.3f;
                     }
