@@ -56,7 +56,7 @@ namespace com.prilador.zentunnellite.Utils
                 var req = (HttpWebRequest)WebRequest.Create(strb.ToString());
                 req.KeepAlive = false;
                 req.Timeout = 60000; //wait 60 seconds
-                req.GetResponse();
+                req.GetResponse().Close();
             }
             catch (System.Exception e)
             {

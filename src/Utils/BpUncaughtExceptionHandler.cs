@@ -21,7 +21,8 @@ namespace com.prilador.zentunnellite.Utils
 
         public void UncaughtException(Thread thread, Throwable throwable)
         {
-            string message = throwable.Message;
+            // A Java throwable often has no message, and the log write refuses a null one.
+            string message = throwable.Message ?? "";
             string stacktrace = throwable.StackTrace;
 
             LogIt(message, stacktrace);
