@@ -7,6 +7,7 @@ using com.prilador.zentunnellite.Activities;
 using com.prilador.zentunnellite.Cameras;
 using com.prilador.zentunnellite.Console;
 using com.prilador.zentunnellite.LevelPacks;
+using com.prilador.zentunnellite.Sound;
 using com.prilador.zentunnellite.Tunnels;
 using com.prilador.zentunnellite.Utils;
 using OpenTK;
@@ -44,6 +45,12 @@ namespace Game.Tests
                 string fire = phone.Run("touch 400 240", "touch 400 240");
                 Assert.Single(Regex.Matches(fire, "sound: play LaserBlaster"));
                 Assert.Contains("vibrate: 22", fire);
+                SoundManager.PlaySound(SoundManager.Sound.LaserBlast, 1, -1, 1);
+                SoundManager.SetVolume(SoundManager.Sound.LaserBlast, 0.75f);
+                SoundManager.SetRate(SoundManager.Sound.LaserBlast, 2);
+                Assert.Matches("stream \\d+ LaserBlaster playing looping volume 0.25/0.25 rate 2.00", phone.Run("screen"));
+                SoundManager.StopSound(SoundManager.Sound.LaserBlast);
+                Assert.DoesNotContain("looping volume 0.25", phone.Run("screen"));
 
                 string shot = Path.Combine(phone.DataFolder, "shot.png");
                 Directory.CreateDirectory(phone.DataFolder);
@@ -202,6 +209,14 @@ namespace Game.Tests
                 Assert.Contains("vibrate: 19", shot);
                 Assert.Equal(0.7f, console.ShieldsPercent, 3);
 
+                // A miss after a hit costs nothing.
+                typeof(Bot).GetProperty("HitChance").SetValue(bot, 0f);
+                string missed = phone.Run("wait 1000");
+                Assert.Contains("sound: play BotLaserBlast", missed);
+                Assert.DoesNotContain("vibrate: 19", missed);
+                Assert.Equal(0.7f, console.ShieldsPercent, 3);
+
+                typeof(Bot).GetProperty("HitChance").SetValue(bot, 1f);
                 bot.Dammage = 1;
                 string failed = phone.Run("wait 1500", "screen");
                 Assert.Contains("endlevel_title TextView \"Level Failed\"", failed);
