@@ -43,14 +43,14 @@ namespace com.prilador.zentunnellite.Activities
 
             SetContentView(Resource.Layout.Splash);
 
-            // Shows the splash for 900 ms; with NoHistory and Finish, Back never returns to it.
+            // Shows the splash for SplashTime ms; with NoHistory and Finish, Back never returns to it.
             new Handler().PostDelayed(() =>
             {
                 var intent = new Intent(this, typeof(TitleActivity));
                 this.StartActivity(intent);
                 this.Finish();
                 OverridePendingTransition(Resource.Animation.blend_in, Resource.Animation.blend_out);
-            }, 900);
+            }, WorldData.SplashTime);
         }
     }
 }

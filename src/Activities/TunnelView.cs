@@ -233,7 +233,7 @@ namespace com.prilador.zentunnellite.Activities
 "    tcNormal = a_TexNormalCoord; \n" +
 "    spriteSheetId = a_SpriteSheetId; \n" +
 "    programAlterationFlag = a_ProgramAlterationFlag; \n" +
-"    if(" + (WorldData.AllowLighting ? "true" : "false") + " && programAlterationFlag != " + 1 + ".0) \n" +
+"    if(" + (WorldData.AllowLighting ? "true" : "false") + " && programAlterationFlag != " + (int)ProgramAlterationId.IgnoreLight + ".0) \n" +
 "    { \n" +
 "        vec3 n = vec3(u_MVInverseTransposeMatrix * vec4(a_Normal,1.0)); \n" +
 "        vec3 t = vec3(u_MVInverseTransposeMatrix * vec4(a_Tangent,1.0)); \n" +
@@ -290,7 +290,7 @@ namespace com.prilador.zentunnellite.Activities
 "void main() \n{ \n" +
 "    vec3 sampleNorm = getTexAt(tcNormal, spriteSheetId).rgb; \n" +
 "    float light = attenuation; \n" +
-"    if(" + (WorldData.AllowLighting ? "true" : "false") + " && floor(programAlterationFlag + 0.5) != " + 1 + ".0) \n" +
+"    if(" + (WorldData.AllowLighting ? "true" : "false") + " && floor(programAlterationFlag + 0.5) != " + (int)ProgramAlterationId.IgnoreLight + ".0) \n" +
 "    { \n" +
 "        vec3 n = normalize(vec3(sampleNorm.b*2.0-1.0, sampleNorm.g*2.0-1.0, sampleNorm.r*2.0-1.0)); \n" +
 "        vec3 l = normalize(lightDirection); \n" +
@@ -545,7 +545,7 @@ namespace com.prilador.zentunnellite.Activities
             // Each buffer is allocated once at a fixed vertex capacity: walls 1024, doors 256,
             // lasers 128, console 256. BufferSubData in DoRender writes from offset 0 and must
             // stay within these sizes.
-            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(1024 * WorldData.SizeOfVertex), _wallVerts, All.DynamicDraw);
+            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(WorldData.WallDynamicVertexArrayLength * WorldData.SizeOfVertex), _wallVerts, All.DynamicDraw);
 
             if (GL.IsBuffer(_doorVertexBufferHandle))
             {
@@ -554,7 +554,7 @@ namespace com.prilador.zentunnellite.Activities
 
             GL.GenBuffers(1, ref _doorVertexBufferHandle);
             GL.BindBuffer(All.ArrayBuffer, _doorVertexBufferHandle);
-            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(256 * WorldData.SizeOfVertex), _doorVerts, All.DynamicDraw); 
+            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(WorldData.DoorDynamicVertexArrayLength * WorldData.SizeOfVertex), _doorVerts, All.DynamicDraw); 
 
             if (GL.IsBuffer(_laserVertexBufferHandle))
             {
@@ -563,7 +563,7 @@ namespace com.prilador.zentunnellite.Activities
 
             GL.GenBuffers(1, ref _laserVertexBufferHandle);
             GL.BindBuffer(All.ArrayBuffer, _laserVertexBufferHandle);
-            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(128 * WorldData.SizeOfVertex), _laserVerts, All.DynamicDraw);
+            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(WorldData.LaserDynamicVertexArrayLength * WorldData.SizeOfVertex), _laserVerts, All.DynamicDraw);
 
             if (GL.IsBuffer(_consoleVertexBufferHandle))
             {
@@ -572,7 +572,7 @@ namespace com.prilador.zentunnellite.Activities
 
             GL.GenBuffers(1, ref _consoleVertexBufferHandle);
             GL.BindBuffer(All.ArrayBuffer, _consoleVertexBufferHandle);
-            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(256 * WorldData.SizeOfVertex), _consoleVerts, All.DynamicDraw); 
+            GL.BufferData<Vertex>(All.ArrayBuffer, new IntPtr(WorldData.ConsoleDynamicVertexArrayLength * WorldData.SizeOfVertex), _consoleVerts, All.DynamicDraw); 
 
             GL.BindBuffer(All.ArrayBuffer, 0);
 
@@ -757,7 +757,7 @@ namespace com.prilador.zentunnellite.Activities
             float diffTicks = DateTime.UtcNow.Ticks - _previousLaserTicks;
             // Shots less than 0.25 s apart are ignored. The ray direction above is still updated,
             // so a beam already showing follows the latest tap.
-            if (diffTicks > 0.25 * TimeSpan.TicksPerSecond)
+            if (diffTicks > WorldData.LaserTime * TimeSpan.TicksPerSecond)
             {
                 _previousLaserTicks = DateTime.UtcNow.Ticks;
                 SoundManager.PlaySound(SoundManager.Sound.LaserBlast, 0.75f, 0, 0.4f);
@@ -914,7 +914,7 @@ namespace com.prilador.zentunnellite.Activities
             // The ship laser beam stays visible for 0.25 s after the last shot. FireLaser uses the
             // same interval as its cooldown.
             float diffTicks = DateTime.UtcNow.Ticks - _previousLaserTicks;
-            _shipLaserOn = diffTicks < 0.25f * TimeSpan.TicksPerSecond;
+            _shipLaserOn = diffTicks < WorldData.LaserTime * TimeSpan.TicksPerSecond;
 
             // Despite its name, this is a tick count. Any gap over 100 ms, such as after a pause,
             // is replaced by one 30 fps frame of 33.3 ms, so the camera does not jump. The level
@@ -938,7 +938,7 @@ namespace com.prilador.zentunnellite.Activities
 				Vector3 turnDirection = new Vector3();
                 turnDirection.X = WorldData.GetTurnSpeed() * SensorValues.X;
                 turnDirection.Z = WorldData.GetTurnSpeed() * SensorValues.Y;
-                turnDirection.Y = 40f;
+                turnDirection.Y = WorldData.YAcceleration;
                 if(WorldData.InvertUpDown)
                 {
                     turnDirection.Z = -turnDirection.Z;
@@ -961,12 +961,12 @@ namespace com.prilador.zentunnellite.Activities
 
                 // Speed is reported against 28 units per second. The engine pitch goes from 0.25
                 // at rest to 1.0 at 28.
-                _console.SpeedPercent = _camera.Yvelocity / 28f;
+                _console.SpeedPercent = _camera.Yvelocity / WorldData.YMaxVelocity;
                 _console.TimerTicks += (long)diffSeconds;
                 _consoleVerts = _console.GetNextVertexBatch(_camera.Eye).ToArray();
 
                 SoundManager.SetVolume(SoundManager.Sound.Engine, 1);
-                SoundManager.SetRate(SoundManager.Sound.Engine, 0.25f + 0.75f * _camera.Yvelocity / 28f);
+                SoundManager.SetRate(SoundManager.Sound.Engine, 0.25f + 0.75f * _camera.Yvelocity / WorldData.YMaxVelocity);
 
                 // matrix math for draw
                 Matrix.SetIdentityM(_modelMatrix, 0);
@@ -1068,7 +1068,7 @@ namespace com.prilador.zentunnellite.Activities
             bool test = false;
             
             // just test the center line on each side
-            float xDimensionSize = _camera.Radius * 1.25f;
+            float xDimensionSize = _camera.Radius * WorldData.ShipCollisionLookAsideDistFactor;
             float feelerDepth = _camera.Radius * WorldData.CameraPadding;
 
             // Top lines
@@ -1296,76 +1296,76 @@ namespace com.prilador.zentunnellite.Activities
             // WorldData.SizeOfVertex must match that layout, because SizeOfVertex is used as the
             // stride for every attribute.
             GL.VertexAttribPointer((int)VertexDataHandle.VertPosition,
-                                    3,
+                                    WorldData.PositionDataSize,
                                     All.Float,
                                     false,
                                     WorldData.SizeOfVertex,
                                     new IntPtr(offset * sizeof(float)));
-            GL.EnableVertexAttribArray(0);
-            offset += 3;
+            GL.EnableVertexAttribArray((int)VertexDataHandle.VertPosition);
+            offset += WorldData.PositionDataSize;
 
             GL.VertexAttribPointer((int)VertexDataHandle.VertNormal,
-                                    3,
+                                    WorldData.NormalDataSize,
                                     All.Float,
                                     false,
                                     WorldData.SizeOfVertex,
                                     new IntPtr(offset * sizeof(float)));
-            GL.EnableVertexAttribArray(1);
-            offset += 3;
+            GL.EnableVertexAttribArray((int)VertexDataHandle.VertNormal);
+            offset += WorldData.NormalDataSize;
 
             GL.VertexAttribPointer((int)VertexDataHandle.VertTexColorCoord,
-                                    2,
+                                    WorldData.UvColorDataSize,
                                     All.Float,
                                     false,
                                     WorldData.SizeOfVertex,
                                     new IntPtr(offset * sizeof(float)));
-            GL.EnableVertexAttribArray(2);
-            offset += 2;
+            GL.EnableVertexAttribArray((int)VertexDataHandle.VertTexColorCoord);
+            offset += WorldData.UvColorDataSize;
 
 			GL.VertexAttribPointer((int)VertexDataHandle.VertTexNormalCoord,
-		                        2,
+		                        WorldData.UvNormalDataSize,
 		                        All.Float,
 		                        false,
 		                        WorldData.SizeOfVertex,
 		                        new IntPtr(offset*sizeof(float)));  
-			GL.EnableVertexAttribArray(3);
-			offset += 2;
+			GL.EnableVertexAttribArray((int)VertexDataHandle.VertTexNormalCoord);
+			offset += WorldData.UvNormalDataSize;
 
 			GL.VertexAttribPointer((int)VertexDataHandle.VertTangent,
-		                        3,
+		                        WorldData.TangentDataSize,
 		                        All.Float,
 		                        false,
 		                        WorldData.SizeOfVertex,
 		                        new IntPtr(offset*sizeof(float)));  
-			GL.EnableVertexAttribArray(4);
-			offset += 3;
+			GL.EnableVertexAttribArray((int)VertexDataHandle.VertTangent);
+			offset += WorldData.TangentDataSize;
 
 			GL.VertexAttribPointer((int)VertexDataHandle.VertBitangent,
-		                        3,
+		                        WorldData.BitangentDataSize,
 		                        All.Float,
 		                        false,
 		                        WorldData.SizeOfVertex,
 		                        new IntPtr(offset*sizeof(float)));  
-			GL.EnableVertexAttribArray(5);
-			offset += 3;
+			GL.EnableVertexAttribArray((int)VertexDataHandle.VertBitangent);
+			offset += WorldData.BitangentDataSize;
 
 			GL.VertexAttribPointer((int)VertexDataHandle.VertSpriteSheetId,
-		                        1,
+		                        WorldData.SpriteSheetIdDataSize,
 		                        All.Float,
 		                        false,
 		                        WorldData.SizeOfVertex, 
 		                        new IntPtr(offset*sizeof(float)));  
-			GL.EnableVertexAttribArray(6);
-			offset += 1;  
+			GL.EnableVertexAttribArray((int)VertexDataHandle.VertSpriteSheetId);
+			offset += WorldData.SpriteSheetIdDataSize;  
 
 			GL.VertexAttribPointer((int)VertexDataHandle.VertProgramAlterationFlag,
-		                        1,
+		                        WorldData.ProgramAlterationFlagDataSize,
 		                        All.Float,
 		                        false,
 		                        WorldData.SizeOfVertex, 
 		                        new IntPtr(offset*sizeof(float)));   
-			GL.EnableVertexAttribArray(7);
-			offset += 1;
+			GL.EnableVertexAttribArray((int)VertexDataHandle.VertProgramAlterationFlag);
+			offset += WorldData.ProgramAlterationFlagDataSize;
         }
 
 

@@ -1,5 +1,6 @@
 using OpenTK;
 using Android.OS;
+using com.prilador.zentunnellite.Utils;
 
 namespace com.prilador.zentunnellite.Cameras
 {
@@ -30,18 +31,18 @@ namespace com.prilador.zentunnellite.Cameras
 			{
 				// While dragging, speed decays by about 15% per second of frame time, e.g. 20 at
 				// 0.1 s becomes 20 * 0.98485 = 19.7.
-				Yvelocity *= 1 - seconds * .1515f;
+				Yvelocity *= 1 - seconds * WorldData.DragForce;
 			}
 
-			if (Yvelocity > 28f) // max tap speed
+			if (Yvelocity > WorldData.YMaxVelocity) // max tap speed
 			{
-				Yvelocity = 28f;
+				Yvelocity = WorldData.YMaxVelocity;
 			}
 			// The 10 floor is skipped on a stop frame, so a stop really reaches zero for that
 			// frame.
-			if (!ShouldStop && Yvelocity < 10) // min speed
+			if (!ShouldStop && Yvelocity < WorldData.YMinVelocity) // min speed
 			{
-				Yvelocity = 10f;
+				Yvelocity = WorldData.YMinVelocity;
 			}
 			if (Yacceleration < 0)
 			{

@@ -70,7 +70,7 @@ namespace com.prilador.zentunnellite.Console
 			};
 			Vector3 ammoPos = new Vector3(-197, 237.1121f,-225)* imageToSceneScaleFactor;
 			Vector2 ammoSize = new Vector2(25,17)* imageToSceneScaleFactor;
-			for (int n = 0, maxAmmo = 12; n < maxAmmo; n++)
+			for (int n = 0, maxAmmo = WorldData.TotalShipLasers; n < maxAmmo; n++)
 			{
 				ammo.Add(new Decal(ammoPos, ammoSize, TextureManager.TextureMap[TextureId.AmmoBlue], ProgramAlterationId.IgnoreLight));
 				// 0.047420185 is about 22.9 image pixels, so the 25-pixel-wide ammo icons overlap
@@ -118,13 +118,13 @@ namespace com.prilador.zentunnellite.Console
 		/// <summary>
 		/// TimerTicks are 100 ns ticks, so 10,000,000 per second; 123,000,000 shows ":12.3".
 		/// </summary>
-		public string Timer { get { return String.Format(":{0:#.0}", TimerTicks / 10000000f); } }
+		public string Timer { get { return String.Format(":{0:#.0}", TimerTicks / WorldData.TicksPerSecond); } }
 
 		public int AmmoCount 
 		{
 			get { return _ammoCount; }
 			// Capped at the 12 ammo decals built in the constructor.
-			set { _ammoCount = Math.Min(value, 12); }
+			set { _ammoCount = Math.Min(value, WorldData.TotalShipLasers); }
 		}
 
 		enum DecalLayer

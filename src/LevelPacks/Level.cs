@@ -1,5 +1,6 @@
 using System;
 using com.prilador.zentunnellite.Textures;
+using com.prilador.zentunnellite.Utils;
 using System.ComponentModel;
 
 namespace com.prilador.zentunnellite.LevelPacks
@@ -23,9 +24,9 @@ namespace com.prilador.zentunnellite.LevelPacks
 				return _bestTime;
 			}
 			set {
-				// Changes within 0.00001 raise no events. BestTimeStr and DynamicGoal are computed
+				// Changes within Epsilon raise no events. BestTimeStr and DynamicGoal are computed
 				// from BestTime, so their change is announced too.
-				if(Math.Abs(value - _bestTime) > 0.00001f ) {
+				if(Math.Abs(value - _bestTime) > WorldData.Epsilon ) {
 					_bestTime = value;
 					NotifyPropertyChanged("BestTime");
 					NotifyPropertyChanged("BestTimeStr");

@@ -1,4 +1,5 @@
 using com.prilador.zentunnellite.Textures;
+using com.prilador.zentunnellite.Utils;
 using OpenTK;
 
 namespace com.prilador.zentunnellite.Tunnels
@@ -9,7 +10,7 @@ namespace com.prilador.zentunnellite.Tunnels
         /// Range 40, fire every 0.5 s, always hits, 40 hit points, 0.035 damage.
         /// </summary>
         public BotOne(float maxXFire, float minXFire)
-            : base(maxXFire, minXFire, 40, 0.5f, 1.0f, 40.0f, 0.035f, TextureManager.TextureMap[TextureId.Bot1])
+            : base(maxXFire, minXFire, WorldData.BotsRange, WorldData.BotOneFireRate, WorldData.BotsHitChance, WorldData.BotOneHitPoints, WorldData.BotOneLaserDamage, TextureManager.TextureMap[TextureId.Bot1])
         {
         }
     }

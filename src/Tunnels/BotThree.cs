@@ -1,4 +1,5 @@
 using com.prilador.zentunnellite.Textures;
+using com.prilador.zentunnellite.Utils;
 using OpenTK;
 
 namespace com.prilador.zentunnellite.Tunnels
@@ -9,7 +10,7 @@ namespace com.prilador.zentunnellite.Tunnels
         /// Fires every 0.25 s, double BotOne's damage, 200 hit points.
         /// </summary>
         public BotThree(float maxXFire, float minXFire)
-            : base(maxXFire, minXFire, 40, 0.25f, 1.0f, 200.0f, 0.07f, TextureManager.TextureMap[TextureId.Bot3])
+            : base(maxXFire, minXFire, WorldData.BotsRange, WorldData.BotThreeFireRate, WorldData.BotsHitChance, WorldData.BotThreeHitPoints, WorldData.BotThreeLaserDamage, TextureManager.TextureMap[TextureId.Bot3])
         {
         }
     }

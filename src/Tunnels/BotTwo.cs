@@ -1,4 +1,5 @@
 using com.prilador.zentunnellite.Textures;
+using com.prilador.zentunnellite.Utils;
 using OpenTK;
 
 namespace com.prilador.zentunnellite.Tunnels
@@ -9,7 +10,7 @@ namespace com.prilador.zentunnellite.Tunnels
         /// Slowest shooter: every 1.0 s, half BotOne's damage, same health.
         /// </summary>
         public BotTwo(float maxXFire, float minXFire)
-            : base(maxXFire, minXFire, 40, 1.0f, 1.0f, 40.0f, 0.0175f, TextureManager.TextureMap[TextureId.Bot2])
+            : base(maxXFire, minXFire, WorldData.BotsRange, WorldData.BotTwoFireRate, WorldData.BotsHitChance, WorldData.BotTwoHitPoints, WorldData.BotTwoLaserDamage, TextureManager.TextureMap[TextureId.Bot2])
         {
         }
     }

@@ -85,10 +85,10 @@ namespace com.prilador.zentunnellite.Tunnels
             SegmentUpDownVariation = LevelManager.CurentLevel.SegmentUpDownVariation;
             SegmentWallChance = LevelManager.CurentLevel.SegmentWallChance;
 
-            MinHeight = 8;
-            MinWidth = 12;
-            MaxHeight = 24;
-            MaxWidth = 36;
+            MinHeight = WorldData.DefaultSegmentMinHeight;
+            MinWidth = WorldData.DefaultSegmentMinWidth;
+            MaxHeight = WorldData.DefaultSegmentMaxHeight;
+            MaxWidth = WorldData.DefaultSegmentMaxWidth;
         }
 
         public void Build()

@@ -51,11 +51,11 @@ namespace com.prilador.zentunnellite.Tunnels
             _tempDoorBotVerts = new List<Vertex>();
 
             //Basic 'start' tunnel
-            Height = 16;
-            Width = 24;
-            CenterX = 0f;
-            CenterZ = 0f;
-            PosY = 0f;
+            Height = WorldData.DefaultSegmentStartHeight;
+            Width = WorldData.DefaultSegmentStartWidth;
+            CenterX = WorldData.DefaultSegmentStartCenterX;
+            CenterZ = WorldData.DefaultSegmentStartCenterZ;
+            PosY = WorldData.DefaultSegmentStartPosY;
 
             Bots = new List<Bot>();
             Doors = new List<Door>();
@@ -111,10 +111,10 @@ namespace com.prilador.zentunnellite.Tunnels
                 // The branch sizes are random within the pipe limits. Height falls in [8, 24) and
                 // width in [12, 36), which match the MinHeight, MaxHeight, MinWidth and MaxWidth
                 // set in PipeTunnelSection.
-                tunnelSection.Height2 = (float)(WorldData.Rand.NextDouble() * 16 + 8);
-                tunnelSection.Width2 = (float)(WorldData.Rand.NextDouble() * 24 + 12);
-                tunnelSection.Height3 = (float)(WorldData.Rand.NextDouble() * 16 + 8);
-                tunnelSection.Width3 = (float)(WorldData.Rand.NextDouble() * 24 + 12);
+                tunnelSection.Height2 = (float)(WorldData.Rand.NextDouble() * (WorldData.DefaultSegmentMaxHeight - WorldData.DefaultSegmentMinHeight) + WorldData.DefaultSegmentMinHeight);
+                tunnelSection.Width2 = (float)(WorldData.Rand.NextDouble() * (WorldData.DefaultSegmentMaxWidth - WorldData.DefaultSegmentMinWidth) + WorldData.DefaultSegmentMinWidth);
+                tunnelSection.Height3 = (float)(WorldData.Rand.NextDouble() * (WorldData.DefaultSegmentMaxHeight - WorldData.DefaultSegmentMinHeight) + WorldData.DefaultSegmentMinHeight);
+                tunnelSection.Width3 = (float)(WorldData.Rand.NextDouble() * (WorldData.DefaultSegmentMaxWidth - WorldData.DefaultSegmentMinWidth) + WorldData.DefaultSegmentMinWidth);
 
                 tunnelSection.Build();
 

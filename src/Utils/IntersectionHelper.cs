@@ -119,7 +119,7 @@ namespace com.prilador.zentunnellite.Utils
             a = -Vector3.Dot(n, w0);
             b = Vector3.Dot(n, dir);
             // Direction almost parallel to the plane; a is zero only when the start lies on it.
-            if (Math.Abs(b) < 0.00001f)
+            if (Math.Abs(b) < WorldData.Epsilon)
             {
                 if (a == 0)
                     return 2;
