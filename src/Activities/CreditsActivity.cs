@@ -21,8 +21,7 @@ namespace com.prilador.zentunnellite.Activities {
 
             SetContentView(Resource.Layout.Credits);
 
-            // Each button opens one WorldData URL with ACTION_VIEW. The variable names do not say
-            // which; the resource id and URL in each handler do.
+            // Each button opens one WorldData URL with ACTION_VIEW.
             var belvoFenBtn = FindViewById<ImageButton>(Resource.Id.belvofen_button);
             belvoFenBtn.Click +=  delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.CompanyUrl);
@@ -30,43 +29,43 @@ namespace com.prilador.zentunnellite.Activities {
                 StartActivity(intent);
             };
 
-            var fbButton = FindViewById<ImageButton>(Resource.Id.belvofen_site_button);
-            fbButton.Click += delegate {
+            var belvoFenSiteButton = FindViewById<ImageButton>(Resource.Id.belvofen_site_button);
+            belvoFenSiteButton.Click += delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.BelvoFenUrl);
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);
             };
 
-            var gtButton = FindViewById<ImageButton>(Resource.Id.social_googleplus_button);
-            gtButton.Click += delegate {
+            var googlePlusButton = FindViewById<ImageButton>(Resource.Id.social_googleplus_button);
+            googlePlusButton.Click += delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.StoreUrl);
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);
             };
 
-            var twitterButton = FindViewById<ImageButton>(Resource.Id.store_lite_button);
-            twitterButton.Click += delegate {
+            var storeLiteButton = FindViewById<ImageButton>(Resource.Id.store_lite_button);
+            storeLiteButton.Click += delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.StoreUrlLite);
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);
             };
 
-            var btn = FindViewById<ImageButton>(Resource.Id.social_facebook_button);
-            btn.Click += delegate {
+            var facebookButton = FindViewById<ImageButton>(Resource.Id.social_facebook_button);
+            facebookButton.Click += delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.FacebookUrl);
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);
             };
 
-            var tbtn = FindViewById<ImageButton>(Resource.Id.social_twitter_button);
-            tbtn.Click += delegate {
+            var twitterButton = FindViewById<ImageButton>(Resource.Id.social_twitter_button);
+            twitterButton.Click += delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.TwitterUrl);
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);
             };
 
-            var tbtn2 = FindViewById<ImageButton>(Resource.Id.external_zentunnel_button);
-            tbtn2.Click += delegate {
+            var externalZenTunnelButton = FindViewById<ImageButton>(Resource.Id.external_zentunnel_button);
+            externalZenTunnelButton.Click += delegate {
                 var uri = Android.Net.Uri.Parse(WorldData.CompanyStoreUrl);
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);

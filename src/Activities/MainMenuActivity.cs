@@ -43,16 +43,16 @@ namespace com.prilador.zentunnellite.Activities
             viewPager.CurrentItem = 0;
 
             //Options button
-            var hofButton = FindViewById<ImageButton>(Resource.Id.mm_options_button);
-            hofButton.Click += (o, e) =>
+            var optionsButton = FindViewById<ImageButton>(Resource.Id.mm_options_button);
+            optionsButton.Click += (o, e) =>
             {
                 Intent i = new Intent(this, typeof (OptionsActivity));
                 this.StartActivity(i);
             };
 
             //Credits button
-            var newsButton = FindViewById<ImageButton>(Resource.Id.mm_credits_button);
-            newsButton.Click += (o, e) =>
+            var creditsButton = FindViewById<ImageButton>(Resource.Id.mm_credits_button);
+            creditsButton.Click += (o, e) =>
             {
                 Intent i = new Intent(this, typeof(CreditsActivity));
                 this.StartActivity(i);

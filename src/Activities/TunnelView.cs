@@ -844,8 +844,8 @@ namespace com.prilador.zentunnellite.Activities
                 if (bot.Alive 
                     && bot.Center.Y > _camera.Eye.Y
                     && (bot.Center.Y - _camera.Eye.Y) < bot.Range
-                    && _camera.Eye.X >= bot.MaxXFire
-                    && _camera.Eye.X <= bot.MinXFire)
+                    && _camera.Eye.X >= bot.MinXFire
+                    && _camera.Eye.X <= bot.MaxXFire)
                 {
                     //lets give the laser a chance to fire
                     if (bot.AttemptFire())
@@ -916,18 +916,18 @@ namespace com.prilador.zentunnellite.Activities
             float diffTicks = DateTime.UtcNow.Ticks - _previousLaserTicks;
             _shipLaserOn = diffTicks < WorldData.LaserTime * TimeSpan.TicksPerSecond;
 
-            // Despite its name, this is a tick count. Any gap over 100 ms, such as after a pause,
+            // Any gap over 100 ms, such as after a pause,
             // is replaced by one 30 fps frame of 33.3 ms, so the camera does not jump. The level
             // timer also advances by this clamped value.
-            float diffSeconds = DateTime.UtcNow.Ticks - _previousTicks;
-            // limit the diffSeconds if we've pause the game
-            if (diffSeconds > 100 * TimeSpan.TicksPerMillisecond)
+            float frameTicks = DateTime.UtcNow.Ticks - _previousTicks;
+            // limit the frameTicks if we've pause the game
+            if (frameTicks > 100 * TimeSpan.TicksPerMillisecond)
             {
-                diffSeconds = 33.333333333f * TimeSpan.TicksPerMillisecond;
+                frameTicks = 33.333333333f * TimeSpan.TicksPerMillisecond;
             }
             _previousTicks = DateTime.UtcNow.Ticks; 
             // Ticks to seconds. For example, 333,333 ticks (33.3 ms) gives 0.0333 s.
-            float seconds = diffSeconds / TimeSpan.TicksPerSecond;
+            float seconds = frameTicks / TimeSpan.TicksPerSecond;
 
             // The camera, tunnel, collisions, lasers and console all freeze once the level is won
             // or lost.
@@ -962,7 +962,7 @@ namespace com.prilador.zentunnellite.Activities
                 // Speed is reported against 28 units per second. The engine pitch goes from 0.25
                 // at rest to 1.0 at 28.
                 _console.SpeedPercent = _camera.Yvelocity / WorldData.YMaxVelocity;
-                _console.TimerTicks += (long)diffSeconds;
+                _console.TimerTicks += (long)frameTicks;
                 _consoleVerts = _console.GetNextVertexBatch(_camera.Eye).ToArray();
 
                 SoundManager.SetVolume(SoundManager.Sound.Engine, 1);

@@ -25,8 +25,8 @@ namespace com.prilador.zentunnellite.Tunnels
         public bool OnLeft { get; set; }
         public TextureInfo BotTextureInfo { get; private set; }
 
-        public float MaxXFire { get; private set; }
         public float MinXFire { get; private set; }
+        public float MaxXFire { get; private set; }
         public float Range { get; private set; }
         public float FireRate { get; private set; }
         public float HitChance { get; private set; }
@@ -39,10 +39,10 @@ namespace com.prilador.zentunnellite.Tunnels
         public bool LaserIsOn { get; private set; }
         public bool LaserIsHitting { get; private set; }
         
-        public Bot(float maxXFire, float minXFire, float range, float fireRate, float hitChance, float totalHitPoints, float dammage, TextureInfo botTextureInfo)
+        public Bot(float minXFire, float maxXFire, float range, float fireRate, float hitChance, float totalHitPoints, float dammage, TextureInfo botTextureInfo)
         {
-            MaxXFire = maxXFire;
             MinXFire = minXFire;
+            MaxXFire = maxXFire;
             Range = range;
             FireRate = fireRate;
             HitChance = hitChance;

@@ -9,8 +9,8 @@ namespace com.prilador.zentunnellite.Tunnels
         /// <summary>
         /// Range 40, fire every 0.5 s, always hits, 40 hit points, 0.035 damage.
         /// </summary>
-        public BotOne(float maxXFire, float minXFire)
-            : base(maxXFire, minXFire, WorldData.BotsRange, WorldData.BotOneFireRate, WorldData.BotsHitChance, WorldData.BotOneHitPoints, WorldData.BotOneLaserDamage, TextureManager.TextureMap[TextureId.Bot1])
+        public BotOne(float minXFire, float maxXFire)
+            : base(minXFire, maxXFire, WorldData.BotsRange, WorldData.BotOneFireRate, WorldData.BotsHitChance, WorldData.BotOneHitPoints, WorldData.BotOneLaserDamage, TextureManager.TextureMap[TextureId.Bot1])
         {
         }
     }

@@ -9,8 +9,8 @@ namespace com.prilador.zentunnellite.Tunnels
         /// <summary>
         /// Fires every 0.25 s, double BotOne's damage, 200 hit points.
         /// </summary>
-        public BotThree(float maxXFire, float minXFire)
-            : base(maxXFire, minXFire, WorldData.BotsRange, WorldData.BotThreeFireRate, WorldData.BotsHitChance, WorldData.BotThreeHitPoints, WorldData.BotThreeLaserDamage, TextureManager.TextureMap[TextureId.Bot3])
+        public BotThree(float minXFire, float maxXFire)
+            : base(minXFire, maxXFire, WorldData.BotsRange, WorldData.BotThreeFireRate, WorldData.BotsHitChance, WorldData.BotThreeHitPoints, WorldData.BotThreeLaserDamage, TextureManager.TextureMap[TextureId.Bot3])
         {
         }
     }

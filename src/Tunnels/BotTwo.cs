@@ -9,8 +9,8 @@ namespace com.prilador.zentunnellite.Tunnels
         /// <summary>
         /// Slowest shooter: every 1.0 s, half BotOne's damage, same health.
         /// </summary>
-        public BotTwo(float maxXFire, float minXFire)
-            : base(maxXFire, minXFire, WorldData.BotsRange, WorldData.BotTwoFireRate, WorldData.BotsHitChance, WorldData.BotTwoHitPoints, WorldData.BotTwoLaserDamage, TextureManager.TextureMap[TextureId.Bot2])
+        public BotTwo(float minXFire, float maxXFire)
+            : base(minXFire, maxXFire, WorldData.BotsRange, WorldData.BotTwoFireRate, WorldData.BotsHitChance, WorldData.BotTwoHitPoints, WorldData.BotTwoLaserDamage, TextureManager.TextureMap[TextureId.Bot2])
         {
         }
     }

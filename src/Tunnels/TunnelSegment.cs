@@ -40,7 +40,7 @@ namespace com.prilador.zentunnellite.Tunnels {
 		/// side effect.
 		/// </summary>
 		public List<Vertex> GetNextWallVertexBatch (float variation, float upDownVariation, float segmentLength) {
-			List<Vertex> viewBuilder = new List<Vertex>();
+			List<Vertex> verts = new List<Vertex>();
 			OpenTK.Vector3 pos1;
 			OpenTK.Vector3 pos2;
 			OpenTK.Vector3 pos3;
@@ -114,24 +114,24 @@ namespace com.prilador.zentunnellite.Tunnels {
 			pos7 = new OpenTK.Vector3(leftX, posY, lowerZ);
 			pos8 = new OpenTK.Vector3(leftX2, posY2, lowerZ2);
 			
-			viewBuilder.AddRange(TunnelUtil.GetWall(pos1, pos2, pos3, pos4, 
+			verts.AddRange(TunnelUtil.GetWall(pos1, pos2, pos3, pos4, 
 					_tileTextureInfo.UVcolor_upperLeft_1, _tileTextureInfo.UVcolor_upperRight_2, _tileTextureInfo.UVcolor_lowerLeft_3, _tileTextureInfo.UVcolor_lowerRight_4,
 					_tileTextureInfo.UVnormal_upperLeft_1, _tileTextureInfo.UVnormal_upperRight_2, _tileTextureInfo.UVnormal_lowerLeft_3, _tileTextureInfo.UVnormal_lowerRight_4,
 			        _tileTextureInfo.SpriteSheetId));
-			viewBuilder.AddRange(TunnelUtil.GetWall(pos3, pos4, pos5, pos6, 
+			verts.AddRange(TunnelUtil.GetWall(pos3, pos4, pos5, pos6, 
 					_tileTextureInfo.UVcolor_upperLeft_1, _tileTextureInfo.UVcolor_upperRight_2, _tileTextureInfo.UVcolor_lowerLeft_3, _tileTextureInfo.UVcolor_lowerRight_4,
 					_tileTextureInfo.UVnormal_upperLeft_1, _tileTextureInfo.UVnormal_upperRight_2, _tileTextureInfo.UVnormal_lowerLeft_3, _tileTextureInfo.UVnormal_lowerRight_4,
 			        _tileTextureInfo.SpriteSheetId));
-			viewBuilder.AddRange(TunnelUtil.GetWall(pos5, pos6, pos7, pos8, 
+			verts.AddRange(TunnelUtil.GetWall(pos5, pos6, pos7, pos8, 
 					_tileTextureInfo.UVcolor_upperLeft_1, _tileTextureInfo.UVcolor_upperRight_2, _tileTextureInfo.UVcolor_lowerLeft_3, _tileTextureInfo.UVcolor_lowerRight_4,
 					_tileTextureInfo.UVnormal_upperLeft_1, _tileTextureInfo.UVnormal_upperRight_2, _tileTextureInfo.UVnormal_lowerLeft_3, _tileTextureInfo.UVnormal_lowerRight_4,
 			        _tileTextureInfo.SpriteSheetId));
-			viewBuilder.AddRange(TunnelUtil.GetWall(pos7, pos8, pos1, pos2, 
+			verts.AddRange(TunnelUtil.GetWall(pos7, pos8, pos1, pos2, 
 					_tileTextureInfo.UVcolor_upperLeft_1, _tileTextureInfo.UVcolor_upperRight_2, _tileTextureInfo.UVcolor_lowerLeft_3, _tileTextureInfo.UVcolor_lowerRight_4,
 					_tileTextureInfo.UVnormal_upperLeft_1, _tileTextureInfo.UVnormal_upperRight_2, _tileTextureInfo.UVnormal_lowerLeft_3, _tileTextureInfo.UVnormal_lowerRight_4,
 			        _tileTextureInfo.SpriteSheetId));
 			
-			return viewBuilder;
+			return verts;
 		}
 		
 		/// <summary>
@@ -139,7 +139,7 @@ namespace com.prilador.zentunnellite.Tunnels {
 		/// so it sits on the far end of the last built segment.
 		/// </summary>
 		public List<Door> GetNextDoorBatch (bool leftSide, bool slide) {
-			List<Door> views = new List<Door>();
+			List<Door> doors = new List<Door>();
 			
 			float lowerZ = CenterZ - Height/2;
 			float upperZ = CenterZ + Height/2;
@@ -147,7 +147,7 @@ namespace com.prilador.zentunnellite.Tunnels {
 			float rightX = CenterX + Width/2;
 			float posY = PosY;
 			
-			views.Add(new Door() { 
+			doors.Add(new Door() { 
 				MaxBottomLeftPos = new Vector3(leftX, posY, lowerZ), 
 				MaxBottomRightPos = new Vector3(rightX, posY, lowerZ), 
 				MaxTopLeftPos = new Vector3(leftX, posY, upperZ), 
@@ -156,7 +156,7 @@ namespace com.prilador.zentunnellite.Tunnels {
 				Sliding = slide
 			});
 
-			return views;
+			return doors;
 		}
 		
 		/// <summary>
@@ -164,7 +164,7 @@ namespace com.prilador.zentunnellite.Tunnels {
 		/// or Two builds a BotThree.
 		/// </summary>
 		public List<Bot> GetNextBotBatch (bool leftSide, BotType botType) {
-			List<Bot> views = new List<Bot>();
+			List<Bot> bots = new List<Bot>();
 			
 			float lowerZ = CenterZ - Height/2;
 			float upperZ = CenterZ + Height/2;
@@ -187,9 +187,9 @@ namespace com.prilador.zentunnellite.Tunnels {
 			bot.MaxTopLeftPos = new Vector3(leftX, posY, upperZ);
 			bot.MaxTopRightPos = new Vector3(rightX, posY, upperZ);
 			bot.OnLeft = leftSide;
-			views.Add(bot);
+			bots.Add(bot);
 
-			return views;
+			return bots;
 		}
 	}
 }

@@ -16,18 +16,18 @@ namespace com.prilador.zentunnellite.Utils
 		    SpriteSheet spriteSheetId,
 		    ProgramAlterationId programAlterationFlag = ProgramAlterationId.None)
 		{	
-			List<Vertex> viewBuilder = new List<Vertex>();
+			List<Vertex> verts = new List<Vertex>();
 			Vector3 normal = TunnelUtil.GetNormal(pos1, pos2, pos3);
 			Vector4 tangent = TunnelUtil.GetTangent(pos1, pos2, pos3, uv1, uv2, uv3, normal);
 			Vector3 bitangent = TunnelUtil.GetBitangent(normal, tangent);
-			viewBuilder.Add(NewVertex(pos1, uv1, uvNormalTexture1, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
-			viewBuilder.Add(NewVertex(pos2, uv2, uvNormalTexture2, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
-			viewBuilder.Add(NewVertex(pos3, uv3, uvNormalTexture3, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
-			viewBuilder.Add(NewVertex(pos3, uv3, uvNormalTexture3, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
-			viewBuilder.Add(NewVertex(pos2, uv2, uvNormalTexture2, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
-			viewBuilder.Add(NewVertex(pos4, uv4, uvNormalTexture4, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
+			verts.Add(NewVertex(pos1, uv1, uvNormalTexture1, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
+			verts.Add(NewVertex(pos2, uv2, uvNormalTexture2, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
+			verts.Add(NewVertex(pos3, uv3, uvNormalTexture3, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
+			verts.Add(NewVertex(pos3, uv3, uvNormalTexture3, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
+			verts.Add(NewVertex(pos2, uv2, uvNormalTexture2, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
+			verts.Add(NewVertex(pos4, uv4, uvNormalTexture4, normal, tangent.Xyz, bitangent, spriteSheetId, programAlterationFlag));
 			
-			return viewBuilder;
+			return verts;
 		}
 		public static Vertex NewVertex (Vector3 pos,
 			Vector2 uv, Vector2 uvNormalTexture, Vector3 normal, Vector3 tangent, Vector3 bitangent,
