@@ -194,7 +194,7 @@ namespace com.prilador.zentunnellite.Activities
         public float CurLevelTime()
         {
             // TimerTicks are in 100-ns ticks. For example, 10,000,000 ticks is 1.0 s.
-            return _console.TimerTicks / (float)TimeSpan.TicksPerSecond;
+            return _console.TimerTicks / WorldData.TicksPerSecond;
         }
 
         #endregion
@@ -1383,7 +1383,7 @@ namespace com.prilador.zentunnellite.Activities
             Vector3 retRay = new Vector3();
             // The screen x value, 0..1, is mapped to -1..1 and scaled by the aspect ratio and
             // tan(FieldOfView/2). Y is fixed at 1.5 as the forward depth.
-            retRay.X = (screenCoordinates.X-0.5f)*2.0f * ((float)Width / (float)Height) * (float)System.Math.Tan(WorldData.FieldOfView/2.0);
+            retRay.X = (screenCoordinates.X-0.5f)*2.0f * ((float)Width / Height) * (float)System.Math.Tan(WorldData.FieldOfView/2.0);
             retRay.Y = 1.5f;
             // The sign is negated because screen y grows downward while world Z grows upward. A
             // tap at the center (0.5,0.5) gives (0,1.5,0), which normalizes to (0,1,0).

@@ -65,8 +65,7 @@ namespace com.prilador.zentunnellite.Cameras
 
 		public void AddForce(OpenTK.Vector3 force, float seconds)
 		{
-			OpenTK.Vector3 moveForse = new OpenTK.Vector3(force.X * seconds, 0, force.Z *seconds);
-			Eye += moveForse;
+			Eye += new OpenTK.Vector3(force.X * seconds, 0, force.Z *seconds);
 			// Y force does not move the eye; it becomes forward acceleration, replaced and not
 			// summed on each call.
 			Yacceleration = force.Y * seconds;

@@ -88,7 +88,7 @@ namespace com.prilador.zentunnellite.Components {
 
 			if(_stretchX) {
 				int width = bounds.Right - bounds.Left;
-				float chosenWidth = (float) (_viewWidth - PaddingLeft - PaddingRight);
+				float chosenWidth = _viewWidth - PaddingLeft - PaddingRight;
 				float scaleX = chosenWidth / width;
 				_textPaint.TextScaleX = scaleX;
 			}
@@ -106,11 +106,10 @@ namespace com.prilador.zentunnellite.Components {
 			Rect bounds = new Rect();
 			_textPaint.GetTextBounds(_text, 0, _text.Length, bounds);
 			int height = bounds.Bottom - bounds.Top;
-			float chosenHeight = (float) (_viewHeight - PaddingTop - PaddingBottom);
+			float chosenHeight = _viewHeight - PaddingTop - PaddingBottom;
 			float scale = chosenHeight / height;
 
-			float size = (scale * 100f);
-			_textPaint.TextSize = (size);
+			_textPaint.TextSize = scale * 100f;
 		}
 
 		protected override void OnSizeChanged(int w, int h, int oldw, int oldh) {

@@ -218,9 +218,7 @@ namespace com.prilador.zentunnellite.Textures
             addWidth = 0;
             List<Vertex> result = new List<Vertex>();
 
-            TextureInfo textureInfo = new TextureInfo();
-            // TryGetValue overwrites textureInfo on both outcomes, so the instance created above
-            // is never used.
+            TextureInfo textureInfo;
             if (TextureFont.FontTextureMap.TryGetValue(character, out textureInfo))
             {
                 // scale

@@ -164,8 +164,7 @@ namespace com.prilador.zentunnellite.Tunnels
                         laserOffsetV *= 0.9f;
                     }
 
-                    var offset = new Vector3(laserOffsetV.X, 0.2f, laserOffsetV.Y);
-                    LaserHitOffset = offset;
+                    LaserHitOffset = new Vector3(laserOffsetV.X, 0.2f, laserOffsetV.Y);
 
                     return true;
                 }
